@@ -1,0 +1,4 @@
+namespace UltimateFishmaster.Data
+{
+    public sealed class DevTable : BalanceTableBase<DevSettings> { }
+}

@@ -1,0 +1,4 @@
+namespace UltimateFishmaster.Data
+{
+    public sealed class LureTable : BalanceTableBase<LureSettings> { }
+}

@@ -1,0 +1,8 @@
+namespace UltimateFishmaster
+{
+    using UnityEngine;
+
+	public sealed class DieTrigger : MonoBehaviour
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+namespace UltimateFishmaster
+{
+    public class FishSkinMesh : FishSkin
+    {
+    }
+}

@@ -1,0 +1,42 @@
+using System;
+using UltimateFishmaster;
+using UltimateFishmaster.Data;
+using UnityEngine;
+
+namespace UltimateFishmaster
+{
+    public class GameLoader
+    {
+        private GameObject _locationGameObject;
+        private GameObject _fishingRodGameObject;
+        private GameObject _lureGameObject;
+
+        public void LoadLocation(string _id)
+        {
+            if (_locationGameObject != null)
+            {
+                UnityEngine.Object.Destroy(_locationGameObject);
+            }
+            Main.Instance.Data.MainCharacter.Data.SetActiveLocation(_id);
+            GameObject lakePrefab = Main.Instance.Data.Loader.GetLocationById(_id);
+            _locationGameObject = GameObject.Instantiate(lakePrefab, Main.Instance.gameObject.transform);
+        }
+
+        public void LoadFishingRod(string _id)
+        {
+            if (_fishingRodGameObject != null)
+            {
+                UnityEngine.Object.Destroy(_fishingRodGameObject);
+            }
+            _fishingRodGameObject = Main.Instance.Data.MainCharacter.LoadRod(_id);
+        }
+
+        public void LoadLure(string _id)
+        {
+            if (_lureGameObject != null)
+            {
+                UnityEngine.Object.Destroy(_lureGameObject);
+            }
+        }
+    }
+}

@@ -1,0 +1,22 @@
+using UnityEngine;
+
+namespace UltimateFishmaster
+{
+	public sealed class GameState
+	{
+
+		public enum State
+		{
+			Pause,
+			Game
+		}
+
+		private State _currentState;
+
+		public State Current
+		{
+			get { return _currentState; }
+			set { _currentState = value; }
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+namespace UltimateFishmaster
+{
+	public sealed class MainScreenTrigger : MonoBehaviour
+	{
+		
+	}
+}
