@@ -52,7 +52,7 @@ namespace UltimateFishmaster
             {
                 SpawnArea spawnArea = _spawnAreas[i];
                 spawnArea.Initialize();
-                if (spawnArea.Distance == SpawnArea.DistanceType.Near)
+                if (spawnArea.Distance == SpawnArea.DistanceType.Close)
                 {
                     switch (spawnArea.Type)
                     {

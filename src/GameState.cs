@@ -8,7 +8,8 @@ namespace UltimateFishmaster
 		public enum State
 		{
 			Pause,
-			Game
+			Game,
+			Dialog
 		}
 
 		private State _currentState;

@@ -92,6 +92,8 @@ namespace UltimateFishmaster
             Save.SettingsData.Lang = _localization.Language;
 
             GameSettings globalSettings = GameBalance.Instance.GlobalData;
+            if (globalSettings.isDevOn)
+                InitializeDevSettings();
 
             _gameTimer = new GameTimer(globalSettings.sessionTime);
             _gameTimer.Initialize();

@@ -12,7 +12,9 @@ namespace UltimateFishmaster
             EndUnpressed,
             StartLuring,
             EndLuringFish,
-            EndFightFish
+            EndFightFish,
+            Start = None,
+            StartWelcome = None
         }
 
         public enum Type

@@ -38,8 +38,9 @@ namespace UltimateFishmaster.UI
                 AudioManager.Instance.PlayDailyBonus();
         }
 
-        private void Update()
+        protected override void Update()
         {
+            base.Update();
             _dt += Time.deltaTime;
             if (_dt >= 1)
             {

@@ -50,8 +50,9 @@ namespace UltimateFishmaster.UI
             Main.Instance.Save.GameData.ClearNewHatchFishList();
         }
 
-        private void Update()
+        protected override void Update()
         {
+            base.Update();
             if (_scroll.IsInit && AdsMediationManager.Instance.IsRewardedVideoAvaliable() != _isAdAvailable)
             {
                 UpdateBoxes();

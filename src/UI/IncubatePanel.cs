@@ -111,8 +111,9 @@ namespace UltimateFishmaster.UI
             UpdateCountHatchers();
         }
 
-        private void Update()
+        protected override void Update()
         {
+            base.Update();
             _dt += Time.deltaTime;
             if (_dt < 0.5f)
             {

@@ -32,7 +32,7 @@ namespace UltimateFishmaster.UI
             return false;
         }
 
-        private void Update()
+        protected virtual void Update()
         {
             if (Input.GetKeyDown(KeyCode.Escape))
             {

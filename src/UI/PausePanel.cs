@@ -404,8 +404,9 @@ namespace UltimateFishmaster.UI
             }
         }
 
-        private void Update()
+        protected override void Update()
         {
+            base.Update();
             _doubleBonus.Update();
         }
     }

@@ -1,7 +1,6 @@
 using UnityEngine;
 using UnityEngine.UI;
 using UltimateFishmaster.Data;
-using DG.Tweening;
 using Telbetor;
 using UltimateFishmaster.Utils;
 

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.UI;
 using UltimateFishmaster.Data;
-using DG.Tweening;
 using Telbetor;
 using UltimateFishmaster.Utils;
 
@@ -283,8 +282,9 @@ namespace UltimateFishmaster.UI
             _lockedTrigger.gameObject.SetActive(false);
         }
 
-        void Update()
+        protected override void Update()
         {
+            base.Update();
             if(Input.GetMouseButtonDown(0))  
             {
                 if(_lockedTrigger.gameObject.activeSelf)

@@ -54,6 +54,7 @@ namespace UltimateFishmaster.Utils
             if(_instance == null)
             {
                 _instance = this;
+                DontDestroyOnLoad(gameObject);
             }
             else
             {

@@ -1,0 +1,7 @@
+namespace UltimateFishmaster
+{
+    public enum FishType
+    {
+        Simple
+    }
+}

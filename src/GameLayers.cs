@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace UltimateFishmaster
+{
+    public enum GameLayers
+    {
+        [Description("ignoreShading")]
+        IgnoreShading
+    }
+}

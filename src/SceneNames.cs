@@ -1,0 +1,10 @@
+using System.ComponentModel;
+
+namespace UltimateFishmaster
+{
+    public enum SceneNames
+    {
+        [Description("game")]
+        Game
+    }
+}

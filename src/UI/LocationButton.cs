@@ -1,0 +1,9 @@
+namespace UltimateFishmaster.UI
+{
+    /// <summary>
+    /// A lake tile on the map.
+    /// </summary>
+    public class LocationButton : ShopButtonBase
+    {
+    }
+}
