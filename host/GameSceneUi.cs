@@ -137,7 +137,7 @@ namespace Host
             Text recordTitle = Label("RecordTitle", r);
             Button sellAll = Btn("SellAll", r);
             Button sellDouble = Btn("SellDouble", r);
-            Fill(results, "_animatedCounterAmount", Counter("Count", r), "_animatedCounterWeight", Counter("Weight", r),
+            Fill(results, "_animatedCounterAmount", Counter("Count", r), "_animatedCounterWeight", Counter("Weight", r, "f2"),
                 "_recordCountLabel", Label("RecordCount", r), "_recordWeightLabel", Label("RecordWeight", r),
                 "_scroll", Scroll(new ResultsScroll(), r, Prefab(card), 200f), "_lockedTrigger", Node("Locked", r, false),
                 "_bonusMoney", Label("BonusMoney", r), "_recordTitle", recordTitle,
@@ -380,11 +380,11 @@ namespace Host
             return skin;
         }
 
-        private static AnimatedCounter Counter(string name, Transform parent)
+        private static AnimatedCounter Counter(string name, Transform parent, string format = "f0")
         {
             Text label = Label(name, parent);
             AnimatedCounter counter = label.gameObject.AddComponent<AnimatedCounter>();
-            SceneUtil.Set(counter, "_label", label);
+            Fill(counter, "_label", label, "_format", format);
             return counter;
         }
 

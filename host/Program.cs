@@ -58,7 +58,7 @@ namespace Host
 
         private readonly TextWriter _output;
 
-        public bool IsQuit { get; private set; }
+        public bool IsQuit { get { return Application.isQuitRequested; } }
 
         /// <param name="saveDir">save folder (GAME_SAVE_DIR); null keeps the current setting</param>
         /// <param name="output">where command results go; null collects them into <see cref="Output"/></param>
@@ -140,7 +140,6 @@ namespace Host
                     return true;
                 case "quit":
                     EngineHost.Quit();
-                    IsQuit = true;
                     return true;
             }
             _output.WriteLine("unknown command: " + line);

@@ -27,6 +27,7 @@ namespace Host
             SceneUtil.Add<GameServicesEM>("GameServicesEM");
             SceneUtil.Add<AnalyticsManager>("AnalyticsManager");
             SceneUtil.Add<TenjinManager>("TenjinManager");
+            WorldScene.BuildAudio();
 
             LogoScene logo = SceneUtil.Add<LogoScene>("LogoScene");
             SceneUtil.Set(logo, "_screenFadeComponent", new ScreenFadeComponent());
@@ -57,15 +58,11 @@ namespace Host
 
         /// <summary>
         /// The local sheets asset: one table per sheet, in the order FishmasterSheetsDocument reads them,
-        /// parsed from Sheets/&lt;table&gt;.json (or the folder GAME_SHEETS_DIR names).
+        /// parsed from Sheets/&lt;table&gt;.json built with the game (GAME_SHEETS_DIR is the sheet connector's folder).
         /// </summary>
         public static SheetsDataList LoadSheets()
         {
-            string folder = Environment.GetEnvironmentVariable("GAME_SHEETS_DIR");
-            if (string.IsNullOrEmpty(folder))
-            {
-                folder = Path.Combine(AppContext.BaseDirectory, "Sheets");
-            }
+            string folder = Path.Combine(AppContext.BaseDirectory, "Sheets");
 
             SheetsDataList sheets = ScriptableObject.CreateInstance<SheetsDataList>();
             sheets.list = new List<ScriptableObject>

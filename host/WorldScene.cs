@@ -11,8 +11,8 @@ namespace Host
     /// <summary>
     /// The game scene's world, as the Unity scene holds it: the fisherman with his rod container and head,
     /// the fish manager with its spawn areas and fish prefab, the lake (its triggers and numbers), screen
-    /// effects, the resources loader with a rod, lure and lake prefab per id of the shop sheet, the camera
-    /// and the audio manager. Art is a blank placeholder.
+    /// effects, the resources loader with a rod, lure and lake prefab per id of the shop sheet, and the
+    /// camera. Art is a blank placeholder.
     /// </summary>
     public static class WorldScene
     {
@@ -39,12 +39,14 @@ namespace Host
         private const float StartLength = 1f;
         private const int MaxLength = 10;
 
-        // Position-based joints share corrections by inverse mass: the rod is far heavier than the line.
+        // Joints share their corrections by inverse mass: the rod is far heavier than the line, and a node
+        // weighs as much as a fish (prefabWeight) so the line can pull one in. Drag slows the lure's cast and
+        // sinking and calms the line's swing, so fish can follow the lure.
         private const float RodContainerMass = 10000f;
         private const float RodPartMass = 1000f;
         private const float NodeMass = 1f;
         private const float LureDrag = 2f;
-        private const float NodeDrag = 0f;
+        private const float NodeDrag = 0.3f;
 
         private const float FishMouthX = 0.55f;
 
@@ -66,7 +68,6 @@ namespace Host
             SceneUtil.Set(gameData, "_screenEffects", effects);
             SceneUtil.Set(gameData, "_resourceLoader", BuildResources());
             BuildCamera();
-            BuildAudio();
         }
 
         #region Character
@@ -95,10 +96,9 @@ namespace Host
 
             GameObject handIK = SceneUtil.Go("HandIK", root.transform);
             handIK.transform.localPosition = new Vector3(-0.1f, 0.7f, 0f);
+            // The arms' joints: the animator reads one's angle and turns the other (no bodies, so no physics).
             HingeJoint2D rightHand = SceneUtil.Add<HingeJoint2D>("RightHand", root.transform);
-            rightHand.enabled = false;
             HingeJoint2D leftHand = SceneUtil.Add<HingeJoint2D>("LeftHand", root.transform);
-            leftHand.enabled = false;
 
             CharacterAnimator animator = new CharacterAnimator();
             SceneUtil.Set(animator, "_character", character);
@@ -140,8 +140,8 @@ namespace Host
             Transform diePosition = SceneUtil.Go("DieFishPosition", manager.transform).transform;
             diePosition.position = new Vector3(16.5f, 1.2f, 0f);
 
-            // Close areas lie between the reach of a short cast and the shore, far ones beyond; the last
-            // area gets half its count (FishGenerator), so the largest one goes last.
+            // Close areas lie between a short cast's reach and the shore, far ones beyond, in four depth bands;
+            // each box only gives a rect (kept out of the physics). FishGenerator halves the last one's count.
             Transform areas = SceneUtil.Go("SpawnAreas", manager.transform).transform;
             List<SpawnArea> spawnAreas = new List<SpawnArea>();
             float[] bandTop = { -0.5f, -2f, -4.5f, -7f };
@@ -450,7 +450,11 @@ namespace Host
             camera.AddComponent<ScaleCamera>();
         }
 
-        private static void BuildAudio()
+        /// <summary>
+        /// The audio manager keeps itself across scene loads (DontDestroyOnLoad in its Awake) and the start-up
+        /// steps wait for it with the other services, so the start-up scene holds it (StartScene).
+        /// </summary>
+        internal static void BuildAudio()
         {
             AudioData data = ScriptableObject.CreateInstance<AudioData>();
             SceneUtil.Set(data, "_buttonClick", Clip("ButtonClick", 0.2f));

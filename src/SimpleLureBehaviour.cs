@@ -11,5 +11,14 @@ namespace UltimateFishmaster
             WaterDetectorComponent.OnEnterEventHandler.AddListener(() => IsReady = true);
             WaterDetectorComponent.OnExitEventHandler.AddListener(() => IsReady = false);
         }
+
+        protected override void OnStopDrag()
+        {
+            // Let go, an empty lure sinks by its buoyancy again (a catch's SetFish(null) left it without gravity).
+            if (IsEmpty)
+            {
+                Rigidbody.gravityScale = Buoyancy;
+            }
+        }
     }
 }

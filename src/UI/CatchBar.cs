@@ -22,10 +22,12 @@ namespace UltimateFishmaster.UI
         private int _count;
 
         /// <summary>
-        /// Shows number icons; the last one takes the fish's body colour.
+        /// Shows the icons up to the new fish's; number is the count caught before it (Character.AddCatchedFish),
+        /// and the new one takes the fish's body colour.
         /// </summary>
         public void Set(int number, FishSettings fishSettings)
         {
+            number++;
             while (_items.Count < number)
             {
                 Image item = Instantiate(_itemPrefab, transform).GetComponent<Image>();

@@ -454,7 +454,7 @@ namespace UltimateFishmaster.UI
             _onUpdateStateEventHandler.Invoke(GameState.State.Pause);
             _tutorialUi.Disable();
 
-            _mainMenu.PausePanel.StartButton.GetComponentInChildren<Text>().text = _resumeButtonMessage.ToUpper();
+            _mainMenu.PausePanel.StartButton.GetComponentInChildren<Text>(true).text = _resumeButtonMessage.ToUpper();
 
             if (Timer.GetTime() < GameBalance.Instance.GlobalData.sessionTime)
             {

@@ -107,7 +107,7 @@ namespace UltimateFishmaster.UI
             _speedUp.onClick.AddListener(SpeedUp);
 
             string speedUpAdd = $"<color=#0087EF>{Main.Instance.Localization.Get("speed_up")}</color> <color=#F53240>{"x2"}</color>";
-            _speedUp.GetComponentInChildren<Text>().text = speedUpAdd;
+            _speedUp.GetComponentInChildren<Text>(true).text = speedUpAdd;
         }
 
         private void SpeedUp()
@@ -238,8 +238,9 @@ namespace UltimateFishmaster.UI
                             FishSettings fish = GameBalance.Instance.GetFish(incubators[i].id);
                             int remainder = fish.GetIncubationTime() - (int) timeDif.TotalSeconds;
                             // The end window opens only outside gameplay and not over the Result
-                            // panel.
-                            if (remainder <= 0 && Main.Instance.IsGame == false && Main.Instance.Data.GameGui.Menu.CurrentPanelType != PanelType.Result)
+                            // panel. This box's own egg is due even when its countdown, which ticks
+                            // at once on start, is a second ahead of the clock.
+                            if ((remainder <= 0 || incubators[i].id == _id) && Main.Instance.IsGame == false && Main.Instance.Data.GameGui.Menu.CurrentPanelType != PanelType.Result)
                             {
                                 var gui = Main.Instance.Data.GameGui;
                                 gui.ShowPauseScreen();

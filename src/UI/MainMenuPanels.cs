@@ -336,6 +336,8 @@ namespace UltimateFishmaster.UI
         public void Hide()
         {
             _id = -1;
+            // A tile's yes-listener left by No would buy with the next tile's yes.
+            _onPressYes.Clear();
             _root.gameObject.SetActive(false);
         }
 

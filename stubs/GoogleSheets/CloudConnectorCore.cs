@@ -1,6 +1,6 @@
 // Stand-in for the Google-sheets connector (CloudConnectorCore, GSFUJsonHelper): GetAllTables
 // answers a few frames later with every table's JSON read from the sheets folder
-// (environment variable GAME_SHEETS_DIR, else "Sheets" beside the running assembly).
+// (environment variable GAME_SHEETS_DIR, else "Sheets" beside the running assembly); none if it is missing.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -39,6 +39,11 @@ public class CloudConnectorCore : MonoBehaviour
         if (string.IsNullOrEmpty(folder))
         {
             folder = Path.Combine(AppContext.BaseDirectory, "Sheets");
+        }
+        if (!Directory.Exists(folder))
+        {
+            // A missing folder is a sheet that can't be reached: no answer comes.
+            yield break;
         }
 
         var files = Directory.GetFiles(folder, "*.json");

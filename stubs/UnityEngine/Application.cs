@@ -45,6 +45,14 @@ namespace UnityEngine
             }
             isQuitRequested = true;
             EngineHost.SendToAll("OnApplicationQuit", null);
+            // Then every object is destroyed (OnDisable, OnDestroy), as when the player quits.
+            foreach (var go in GameObject._all.ToArray())
+            {
+                if (!go._destroyed && go.transform.parent == null && !go._isAsset)
+                {
+                    EngineHost.DestroyNow(go);
+                }
+            }
             PlayerPrefs.Save();
         }
     }

@@ -67,11 +67,12 @@ namespace UnityEngine
             }
         }
 
+        // A behaviour enabled during the pass gets the message from the next frame on, as in Unity.
         private static void Send(string message)
         {
-            foreach (var behaviour in MonoBehaviour.Receivers(message))
+            foreach (var behaviour in System.Array.FindAll(MonoBehaviour.Receivers(message), b => b._started && b.Running))
             {
-                if (behaviour._started && behaviour.Running)
+                if (behaviour.Running)
                 {
                     behaviour.Call(message, null);
                 }
