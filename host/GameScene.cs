@@ -1,11 +1,9 @@
+// Host (Unity's part): the "game" scene, built when it loads: Main with its GameData, the interface and the world.
 using UltimateFishmaster;
 using UnityEngine;
 
 namespace Host
 {
-    /// <summary>
-    /// The "game" scene, built when it loads: Main with its GameData, the interface (GameSceneUi) and the world (WorldScene).
-    /// </summary>
     public static class GameScene
     {
         /// <summary>

@@ -1,3 +1,4 @@
+// Host (Unity's part): the game scene's interface.
 using System.Collections.Generic;
 using System.Linq;
 using UltimateFishmaster;

@@ -1,3 +1,4 @@
+// Host (Unity's part): the start program and GameHost, which runs frames and the player's commands.
 using System;
 using System.Collections;
 using System.Globalization;
@@ -61,10 +62,10 @@ namespace Host
         public bool IsQuit { get { return Application.isQuitRequested; } }
 
         /// <param name="saveDir">save folder (GAME_SAVE_DIR); null keeps the current setting</param>
-        /// <param name="output">where command results go; null collects them into <see cref="Output"/></param>
+        /// <param name="output">where command results go; null drops them</param>
         public GameHost(string saveDir = null, bool remote = false, TextWriter output = null)
         {
-            _output = output ?? new StringWriter();
+            _output = output ?? TextWriter.Null;
             if (saveDir != null)
             {
                 Directory.CreateDirectory(saveDir);
@@ -84,11 +85,6 @@ namespace Host
             }
             EngineHost.Frame();
         }
-
-        /// <summary>
-        /// Command results written so far, when no output writer was given.
-        /// </summary>
-        public string Output { get { return _output.ToString(); } }
 
         public void Run(TextReader input)
         {

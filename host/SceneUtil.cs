@@ -1,12 +1,10 @@
+// Host (Unity's part): helpers that build scene objects and fill serialized fields, as Unity's scene loader does.
 using System;
 using System.Reflection;
 using UnityEngine;
 
 namespace Host
 {
-    /// <summary>
-    /// Small helpers to build scene objects and fill serialized fields, as Unity's scene loader does.
-    /// </summary>
     public static class SceneUtil
     {
         private const BindingFlags FieldFlags = BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;

@@ -1,3 +1,4 @@
+// Host (Unity's part): the start-up scene: the service singletons, the logo with its secret buttons, the preloader.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,10 +9,6 @@ using UnityEngine;
 
 namespace Host
 {
-    /// <summary>
-    /// The start-up scene, as Unity loads the first scene: the service singletons, the logo with its secret
-    /// buttons, and the preloader that runs the start-up steps and loads the game scene.
-    /// </summary>
     public static class StartScene
     {
         public const int SecretButtonsCount = 4;

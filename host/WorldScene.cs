@@ -25,11 +25,12 @@ namespace Host
         private const float ShoreX = 11.5f;
 
         // Rod pivot (the shoulder). The rod points along the container's -x; the container starts turned
-        // -20 degrees, so at joint angle 0 the rod points up-left (FishingRod.Angle() = 200).
+        // -20 degrees, so at joint angle 0 the rod points up-left (FishingRod.Angle() = 200). The rod is long
+        // enough that a full cast lands the lure left of x = 4 (far areas), where the luring tutorial starts.
         private static readonly Vector2 Pivot = new Vector2(12.5f, 2f);
         private const float RodRestRotation = -20f;
         private const int RodParts = 4;
-        private const float RodPartLength = 1f;
+        private const float RodPartLength = 2f;
 
         // Joint angle limits: Angle() from 200 (cast) up to 330 (pulled back), 290 with the line out.
         private const float RodUpperAngle = 0f;
@@ -41,12 +42,13 @@ namespace Host
 
         // Joints share their corrections by inverse mass: the rod is far heavier than the line, and a node
         // weighs as much as a fish (prefabWeight) so the line can pull one in. Drag slows the lure's cast and
-        // sinking and calms the line's swing, so fish can follow the lure.
+        // sinking; the heavier line's drag keeps it from swinging the sunk lure back under the tip within seconds,
+        // so fish can follow the lure.
         private const float RodContainerMass = 10000f;
         private const float RodPartMass = 1000f;
         private const float NodeMass = 1f;
         private const float LureDrag = 2f;
-        private const float NodeDrag = 0.3f;
+        private const float NodeDrag = 2f;
 
         private const float FishMouthX = 0.55f;
 

@@ -7,16 +7,16 @@ namespace UltimateFishmaster
     /// A plain listener list. Invoke calls the listeners added so far, in order, on a copy, so a
     /// listener may add or remove listeners while it runs; null listeners are skipped.
     /// </summary>
-    public class EventHandler
+    public abstract class ListenerList<TListener> where TListener : Delegate
     {
-        private List<Action> _listeners = new List<Action>();
+        private List<TListener> _listeners = new List<TListener>();
 
-        public void AddListener(Action listener)
+        public void AddListener(TListener listener)
         {
             _listeners.Add(listener);
         }
 
-        public void RemoveListener(Action listener)
+        public void RemoveListener(TListener listener)
         {
             _listeners.Remove(listener);
         }
@@ -26,76 +26,41 @@ namespace UltimateFishmaster
             _listeners.Clear();
         }
 
+        protected List<TListener> Listeners()
+        {
+            return _listeners.FindAll(listener => listener != null);
+        }
+    }
+
+    public class EventHandler : ListenerList<Action>
+    {
         public void Invoke()
         {
-            foreach (Action listener in _listeners.ToArray())
+            foreach (Action listener in Listeners())
             {
-                if (listener != null)
-                {
-                    listener();
-                }
+                listener();
             }
         }
     }
 
-    public class EventHandler<T>
+    public class EventHandler<T> : ListenerList<Action<T>>
     {
-        private List<Action<T>> _listeners = new List<Action<T>>();
-
-        public void AddListener(Action<T> listener)
-        {
-            _listeners.Add(listener);
-        }
-
-        public void RemoveListener(Action<T> listener)
-        {
-            _listeners.Remove(listener);
-        }
-
-        public void Clear()
-        {
-            _listeners.Clear();
-        }
-
         public void Invoke(T value)
         {
-            foreach (Action<T> listener in _listeners.ToArray())
+            foreach (Action<T> listener in Listeners())
             {
-                if (listener != null)
-                {
-                    listener(value);
-                }
+                listener(value);
             }
         }
     }
 
-    public class EventHandler<T1, T2>
+    public class EventHandler<T1, T2> : ListenerList<Action<T1, T2>>
     {
-        private List<Action<T1, T2>> _listeners = new List<Action<T1, T2>>();
-
-        public void AddListener(Action<T1, T2> listener)
-        {
-            _listeners.Add(listener);
-        }
-
-        public void RemoveListener(Action<T1, T2> listener)
-        {
-            _listeners.Remove(listener);
-        }
-
-        public void Clear()
-        {
-            _listeners.Clear();
-        }
-
         public void Invoke(T1 value1, T2 value2)
         {
-            foreach (Action<T1, T2> listener in _listeners.ToArray())
+            foreach (Action<T1, T2> listener in Listeners())
             {
-                if (listener != null)
-                {
-                    listener(value1, value2);
-                }
+                listener(value1, value2);
             }
         }
     }

@@ -27,7 +27,7 @@ namespace UltimateFishmaster.Data
             var arr = GSFUJsonHelper.JsonArray<T>( json );
             foreach ( var entity in arr )
             {
-                if ( list.Contains( entity ) )
+                if ( list.Exists( item => item.id == entity.id ) )
                 {
                     continue;
                 }

@@ -1,4 +1,5 @@
 using EasyMobile;
+using UltimateFishmaster.Utils;
 using UnityEngine;
 
 namespace UltimateFishmaster
@@ -7,40 +8,13 @@ namespace UltimateFishmaster
     /// Leaderboards and achievements over EasyMobile's game services. In UltimateFishmaster, not
     /// .Utils: EndIncubateScreen calls it without `using UltimateFishmaster.Utils`.
     /// </summary>
-    public class GameServicesEM : MonoBehaviour
+    public class GameServicesEM : Singleton<GameServicesEM>
     {
         private const string WeightLeaderboard = "weight";
         private const string AmountLeaderboard = "amount";
 
-        private static GameServicesEM _instance;
-        public static GameServicesEM Instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    var go = new GameObject("GameServicesEM");
-                    _instance = go.AddComponent<GameServicesEM>();
-                }
-
-                return _instance;
-            }
-        }
-
         public bool IsInit { get { return GameServices.IsInitialized(); } }
         public bool IsLoginFailed { get; private set; }
-
-        void Awake()
-        {
-            if (_instance != null && _instance != this)
-            {
-                Destroy(gameObject);
-                return;
-            }
-
-            _instance = this;
-            DontDestroyOnLoad(gameObject);
-        }
 
         public void InitializeManaged()
         {

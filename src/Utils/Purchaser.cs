@@ -8,41 +8,14 @@ namespace UltimateFishmaster.Utils
     /// Unity IAP store client. The one writer of GameData.NoAds: set only when the store reports the
     /// no-ads product as paid.
     /// </summary>
-    public class Purchaser : MonoBehaviour, IStoreListener
+    public class Purchaser : Singleton<Purchaser>, IStoreListener
     {
         public const string NoAdsProductId = "noads";
-
-        private static Purchaser _instance;
-        public static Purchaser Instance
-        {
-            get
-            {
-                if (_instance == null)
-                {
-                    var go = new GameObject("Purchaser");
-                    _instance = go.AddComponent<Purchaser>();
-                }
-
-                return _instance;
-            }
-        }
 
         private IStoreController _controller;
         private IExtensionProvider _extensions;
 
         public event Action<Product> OnNoAdsPurchased;
-
-        void Awake()
-        {
-            if (_instance != null && _instance != this)
-            {
-                Destroy(gameObject);
-                return;
-            }
-
-            _instance = this;
-            DontDestroyOnLoad(gameObject);
-        }
 
         public void InitializePurchasing()
         {

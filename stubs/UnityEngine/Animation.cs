@@ -1,4 +1,4 @@
-// Stand-in for Unity's Animator and Animation: nothing moves; they keep their parameters and play state.
+// Stand-in for Unity's Animator and Animation: nothing moves; the animator keeps its parameters.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -23,17 +23,13 @@ namespace UnityEngine
 
     public class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
-
         public bool Play()
         {
-            isPlaying = true;
             return true;
         }
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for Unity's audio: clips with a name and a length, sources that keep what they were told to play.
+// Stand-in for Unity's audio: clips with a name and a length, sources that keep their settings and play nothing.
 namespace UnityEngine
 {
     public class AudioClip : Object
@@ -16,11 +16,10 @@ namespace UnityEngine
         public AudioClip clip { get; set; }
         public float volume { get; set; } = 1f;
         public bool loop { get; set; }
-        public bool isPlaying { get; private set; }
 
-        public void Play() { isPlaying = true; }
-        public void Pause() { isPlaying = false; }
-        public void UnPause() { isPlaying = clip != null; }
+        public void Play() { }
+        public void Pause() { }
+        public void UnPause() { }
         public void PlayOneShot(AudioClip clip) { }
     }
 }

@@ -12,7 +12,7 @@ namespace UnityEngine
             {
                 foreach (var camera in FindObjectsOfType<Camera>())
                 {
-                    if (camera.isActiveAndEnabled && camera.CompareTag("MainCamera"))
+                    if (camera.isActiveAndEnabled && camera.tag == "MainCamera")
                     {
                         return camera;
                     }

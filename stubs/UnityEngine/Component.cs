@@ -1,6 +1,4 @@
 // Stand-in for Unity's Component and Behaviour: a part of a GameObject.
-using System;
-
 namespace UnityEngine
 {
     public class Component : Object
@@ -20,27 +18,11 @@ namespace UnityEngine
         public string tag
         {
             get { return _gameObject.tag; }
-            set { _gameObject.tag = value; }
-        }
-
-        public bool CompareTag(string value)
-        {
-            return _gameObject.tag == value;
         }
 
         public T GetComponent<T>()
         {
             return _gameObject.GetComponent<T>();
-        }
-
-        public Component GetComponent(Type type)
-        {
-            return _gameObject.GetComponent(type);
-        }
-
-        public T[] GetComponents<T>()
-        {
-            return _gameObject.GetComponents<T>();
         }
 
         public T GetComponentInChildren<T>()
@@ -66,11 +48,6 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             return _gameObject.GetComponentInParent<T>();
-        }
-
-        public void SendMessage(string methodName, object value, SendMessageOptions options)
-        {
-            _gameObject.SendMessage(methodName, value, options);
         }
     }
 

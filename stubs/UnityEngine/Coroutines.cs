@@ -25,7 +25,6 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction
     {
-        public bool isDone { get; internal set; }
     }
 
     public sealed class Coroutine : YieldInstruction
@@ -41,7 +40,6 @@ namespace UnityEngine
         private float _resumeTime;
         private bool _endOfFrame;
         private Coroutine _waitFor;
-        private AsyncOperation _waitOperation;
         #endregion
 
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
@@ -107,7 +105,6 @@ namespace UnityEngine
             _resumeTime = 0f;
             _endOfFrame = instruction is WaitForEndOfFrame;
             _waitFor = instruction as Coroutine;
-            _waitOperation = instruction as AsyncOperation;
             if (_endOfFrame)
             {
                 _resumeFrame = Time.frameCount;
@@ -132,10 +129,6 @@ namespace UnityEngine
             if (_waitFor != null)
             {
                 return _waitFor._done;
-            }
-            if (_waitOperation != null)
-            {
-                return _waitOperation.isDone;
             }
             return Time.time >= _resumeTime - EngineHost.Epsilon;
         }

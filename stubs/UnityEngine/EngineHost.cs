@@ -232,11 +232,6 @@ namespace UnityEngine
                 return;
             }
             var component = obj as Component;
-            if (component is Transform)
-            {
-                Debug.LogError("Destroying the transform component is not permitted.");
-                return;
-            }
             if (component != null)
             {
                 DestroyComponent(component, true);

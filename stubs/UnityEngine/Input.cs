@@ -11,18 +11,16 @@ namespace UnityEngine
     {
         Began,
         Moved,
-        Stationary,
-        Ended,
-        Canceled
+        Ended
     }
 
     public struct Touch
     {
-        public int fingerId { get; set; }
+        public int fingerId { get; }
 
-        public Vector2 position { get; set; }
+        public Vector2 position { get; }
 
-        public TouchPhase phase { get; set; }
+        public TouchPhase phase { get; }
     }
 
     public static class Input

@@ -4,7 +4,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
-using System.Reflection;
 using System.Text;
 using System.Text.Json;
 
@@ -17,18 +16,13 @@ namespace UnityEngine
         #region ToJson
         public static string ToJson(object obj)
         {
-            return ToJson(obj, false);
-        }
-
-        public static string ToJson(object obj, bool prettyPrint)
-        {
             if (obj == null)
             {
                 return string.Empty;
             }
             using (var stream = new MemoryStream())
             {
-                using (var writer = new Utf8JsonWriter(stream, new JsonWriterOptions { Indented = prettyPrint }))
+                using (var writer = new Utf8JsonWriter(stream))
                 {
                     WriteObject(writer, obj, 0);
                 }
@@ -115,18 +109,13 @@ namespace UnityEngine
         #region FromJson
         public static T FromJson<T>(string json)
         {
-            return (T)FromJson(json, typeof(T));
-        }
-
-        public static object FromJson(string json, Type type)
-        {
             if (string.IsNullOrEmpty(json))
             {
-                return null;
+                return default(T);
             }
             using (var doc = JsonDocument.Parse(json))
             {
-                return ReadValue(doc.RootElement, type, 0);
+                return (T)ReadValue(doc.RootElement, typeof(T), 0);
             }
         }
 

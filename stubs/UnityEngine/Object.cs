@@ -146,37 +146,27 @@ namespace UnityEngine
         #endregion
 
         #region Instantiate
-        public static Object Instantiate(Object original)
-        {
-            return Clone(original, null, false, null, Quaternion.identity);
-        }
-
         public static T Instantiate<T>(T original) where T : Object
         {
-            return (T)Clone(original, null, false, null, Quaternion.identity);
+            return (T)Clone(original, null, null, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Transform parent) where T : Object
         {
-            return (T)Clone(original, parent, false, null, Quaternion.identity);
-        }
-
-        public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object
-        {
-            return (T)Clone(original, parent, worldPositionStays, null, Quaternion.identity);
+            return (T)Clone(original, parent, null, Quaternion.identity);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object
         {
-            return (T)Clone(original, null, true, position, rotation);
+            return (T)Clone(original, null, position, rotation);
         }
 
         public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object
         {
-            return (T)Clone(original, parent, true, position, rotation);
+            return (T)Clone(original, parent, position, rotation);
         }
 
-        private static Object Clone(Object original, Transform parent, bool worldPositionStays, Vector3? position, Quaternion rotation)
+        private static Object Clone(Object original, Transform parent, Vector3? position, Quaternion rotation)
         {
             if (original == null)
             {
@@ -205,20 +195,16 @@ namespace UnityEngine
                         CopyFields(pair.Key, pair.Value, map);
                     }
                 }
+                clone.transform.SetParent(parent, false);
                 if (position.HasValue)
                 {
-                    clone.transform.SetParent(parent, false);
                     clone.transform.position = position.Value;
                     clone.transform.rotation = rotation;
                 }
-                else
+                else if (parent == null)
                 {
-                    if (parent == null || worldPositionStays)
-                    {
-                        clone.transform.position = sourceGo.transform.position;
-                        clone.transform.rotation = sourceGo.transform.rotation;
-                    }
-                    clone.transform.SetParent(parent, worldPositionStays);
+                    clone.transform.position = sourceGo.transform.position;
+                    clone.transform.rotation = sourceGo.transform.rotation;
                 }
             }
             finally

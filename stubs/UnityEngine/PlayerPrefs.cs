@@ -36,13 +36,8 @@ namespace UnityEngine
 
         public static string GetString(string key)
         {
-            return GetString(key, string.Empty);
-        }
-
-        public static string GetString(string key, string defaultValue)
-        {
             object value;
-            return Values.TryGetValue(key, out value) && value is string ? (string)value : defaultValue;
+            return Values.TryGetValue(key, out value) && value is string ? (string)value : string.Empty;
         }
 
         public static void SetString(string key, string value)
@@ -50,7 +45,7 @@ namespace UnityEngine
             Values[key] = value ?? string.Empty;
         }
 
-        public static int GetInt(string key, int defaultValue = 0)
+        public static int GetInt(string key, int defaultValue)
         {
             object value;
             return Values.TryGetValue(key, out value) && value is int ? (int)value : defaultValue;

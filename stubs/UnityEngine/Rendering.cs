@@ -25,17 +25,14 @@ namespace UnityEngine
     {
     }
 
-    /// <summary>Keeps the shader and every property set by name; an unset one reads as its default.</summary>
+    /// <summary>Keeps every property set by name; an unset one reads as its default.</summary>
     public class Material : Object
     {
         private readonly Dictionary<string, object> _values = new Dictionary<string, object>();
 
         public Material(Shader shader)
         {
-            this.shader = shader;
         }
-
-        public Shader shader { get; set; }
 
         public void SetColor(string name, Color value) { _values[name] = value; }
         public void SetFloat(string name, float value) { _values[name] = value; }
@@ -138,15 +135,13 @@ namespace UnityEngine
 
     public class ParticleSystem : Component
     {
-        public bool isPlaying { get; private set; }
-
         public TriggerModule trigger
         {
             get { return new TriggerModule(); }
         }
 
-        public void Play() { isPlaying = true; }
-        public void Stop() { isPlaying = false; }
+        public void Play() { }
+        public void Stop() { }
         public void Clear() { }
 
         public struct TriggerModule

@@ -6,8 +6,7 @@ namespace UnityEngine.SceneManagement
 {
     public enum LoadSceneMode
     {
-        Single,
-        Additive
+        Single
     }
 
     public struct Scene
@@ -19,17 +18,11 @@ namespace UnityEngine.SceneManagement
     {
         internal static Scene _active = new Scene { name = string.Empty };
         internal static string _pending;
-        internal static AsyncOperation _pendingOperation;
         internal static int _pendingFrames;
 
         private const int AsyncLoadFrames = 5;
 
         public static event UnityAction<Scene, LoadSceneMode> sceneLoaded;
-
-        public static Scene GetActiveScene()
-        {
-            return _active;
-        }
 
         public static void LoadScene(string sceneName)
         {
@@ -41,8 +34,7 @@ namespace UnityEngine.SceneManagement
         {
             _pending = sceneName;
             _pendingFrames = AsyncLoadFrames;
-            _pendingOperation = new AsyncOperation();
-            return _pendingOperation;
+            return new AsyncOperation();
         }
 
         // Runs the pending load: every root object not kept is destroyed, then sceneLoaded is raised.
@@ -53,9 +45,7 @@ namespace UnityEngine.SceneManagement
                 return;
             }
             var sceneName = _pending;
-            var operation = _pendingOperation;
             _pending = null;
-            _pendingOperation = null;
             foreach (var go in GameObject._all.ToArray())
             {
                 if (!go._destroyed && go.transform.parent == null && !go._isAsset && !go._dontDestroyOnLoad)
@@ -64,10 +54,6 @@ namespace UnityEngine.SceneManagement
                 }
             }
             _active = new Scene { name = sceneName };
-            if (operation != null)
-            {
-                operation.isDone = true;
-            }
             if (sceneLoaded != null)
             {
                 sceneLoaded(_active, LoadSceneMode.Single);
@@ -78,7 +64,6 @@ namespace UnityEngine.SceneManagement
         {
             _active = new Scene { name = string.Empty };
             _pending = null;
-            _pendingOperation = null;
             sceneLoaded = null;
         }
     }

@@ -3,13 +3,7 @@ namespace UnityEngine
 {
     public static class Time
     {
-        private static float _timeScale = 1f;
-
-        public static float timeScale
-        {
-            get { return _timeScale; }
-            set { _timeScale = value; }
-        }
+        public static float timeScale { get; set; } = 1f;
 
         public static float unscaledDeltaTime
         {
@@ -18,12 +12,12 @@ namespace UnityEngine
 
         public static float deltaTime
         {
-            get { return EngineHost.FrameTime * _timeScale; }
+            get { return EngineHost.FrameTime * timeScale; }
         }
 
         public static float fixedDeltaTime
         {
-            get { return EngineHost.FrameTime * _timeScale; }
+            get { return EngineHost.FrameTime * timeScale; }
         }
 
         // Kept in double so long runs do not drift.
@@ -35,14 +29,9 @@ namespace UnityEngine
             get { return (float)_time; }
         }
 
-        public static float unscaledTime
-        {
-            get { return (float)_unscaledTime; }
-        }
-
         public static float realtimeSinceStartup
         {
-            get { return unscaledTime; }
+            get { return (float)_unscaledTime; }
         }
 
         public static int frameCount { get; internal set; }

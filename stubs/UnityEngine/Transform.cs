@@ -8,9 +8,6 @@ namespace UnityEngine
         #region Fields
         internal Transform _parent;
         internal List<Transform> _children = new List<Transform>();
-        private Vector3 _localPosition;
-        private Quaternion _localRotation = Quaternion.identity;
-        private Vector3 _localScale = Vector3.one;
         #endregion
 
         #region Hierarchy
@@ -18,21 +15,6 @@ namespace UnityEngine
         {
             get { return _parent; }
             set { SetParent(value, true); }
-        }
-
-        public Transform root
-        {
-            get { return _parent == null ? this : _parent.root; }
-        }
-
-        public int childCount
-        {
-            get { return _children.Count; }
-        }
-
-        public Transform GetChild(int index)
-        {
-            return _children[index];
         }
 
         public void SetParent(Transform p)
@@ -66,7 +48,7 @@ namespace UnityEngine
                 position = worldPosition;
                 rotation = worldRotation;
                 var parentScale = p != null ? p.lossyScale : Vector3.one;
-                _localScale = new Vector3(Div(worldScale.x, parentScale.x), Div(worldScale.y, parentScale.y), Div(worldScale.z, parentScale.z));
+                localScale = new Vector3(Div(worldScale.x, parentScale.x), Div(worldScale.y, parentScale.y), Div(worldScale.z, parentScale.z));
             }
             bool now = go.activeInHierarchy;
             if (was && !now)
@@ -105,47 +87,35 @@ namespace UnityEngine
         #endregion
 
         #region Position, rotation, scale
-        public Vector3 localPosition
-        {
-            get { return _localPosition; }
-            set { _localPosition = value; }
-        }
+        public Vector3 localPosition { get; set; }
 
-        public Quaternion localRotation
-        {
-            get { return _localRotation; }
-            set { _localRotation = value; }
-        }
+        public Quaternion localRotation { get; set; } = Quaternion.identity;
 
-        public Vector3 localScale
-        {
-            get { return _localScale; }
-            set { _localScale = value; }
-        }
+        public Vector3 localScale { get; set; } = Vector3.one;
 
         public Vector3 position
         {
             get
             {
-                return _parent == null ? _localPosition : _parent.position + _parent.rotation * Vector3.Scale(_parent.lossyScale, _localPosition);
+                return _parent == null ? localPosition : _parent.position + _parent.rotation * Vector3.Scale(_parent.lossyScale, localPosition);
             }
             set
             {
                 if (_parent == null)
                 {
-                    _localPosition = value;
+                    localPosition = value;
                     return;
                 }
                 var local = Quaternion.Inverse(_parent.rotation) * (value - _parent.position);
                 var scale = _parent.lossyScale;
-                _localPosition = new Vector3(Div(local.x, scale.x), Div(local.y, scale.y), Div(local.z, scale.z));
+                localPosition = new Vector3(Div(local.x, scale.x), Div(local.y, scale.y), Div(local.z, scale.z));
             }
         }
 
         public Quaternion rotation
         {
-            get { return _parent == null ? _localRotation : _parent.rotation * _localRotation; }
-            set { _localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
+            get { return _parent == null ? localRotation : _parent.rotation * localRotation; }
+            set { localRotation = _parent == null ? value : Quaternion.Inverse(_parent.rotation) * value; }
         }
 
         public Vector3 eulerAngles
@@ -156,7 +126,7 @@ namespace UnityEngine
 
         public Vector3 lossyScale
         {
-            get { return _parent == null ? _localScale : Vector3.Scale(_parent.lossyScale, _localScale); }
+            get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); }
         }
 
         private static float Div(float a, float b)

@@ -47,7 +47,11 @@ namespace Game.Tests
             Assert.Contains("panels: TutorialUnpressed", shown);
             Assert.Contains("Gui/LocationName: Quiet Pond", shown);
 
-            Assert.DoesNotContain("Tutorial", play.Do("release", "wait 3.5"));
+            // The release casts; once the release step ends (3 s), the lure out in the water starts the luring step.
+            shown = play.Do("release", "wait 3.5");
+            Assert.Contains("panels: TutorialLuringFish", shown);
+            Assert.DoesNotContain("TutorialUnpressed", shown);
+            Assert.True(Main.Instance.ActiveLure.InWater && Main.Instance.ActiveLure.Position.x < 4f);
         }
 
         [Fact]

@@ -135,6 +135,7 @@ namespace Game.Tests
         public void BonusTimeOffersTenSecondsForANewFishOnTheHook()
         {
             Play play = PastTutorial();
+            UnityEngine.Random.InitState(7);
             string shown = play.Do("click StartButton", "wait 1", "hold", "wait 1", "release", "wait 57");
             Assert.Contains("panels: BonusTime", shown);
 
@@ -147,6 +148,7 @@ namespace Game.Tests
         public void BonusTimeIsOfferedOncePerSessionAndBackAddsNothing()
         {
             Play play = PastTutorial();
+            UnityEngine.Random.InitState(7);
             play.Do("click StartButton", "wait 1", "hold", "wait 1", "release", "wait 57", "click BonusTime/BackButton", "wait 0.5");
             Assert.Contains("timer: 1.0", play.Do());
             Assert.DoesNotContain("BonusTime", play.Do("wait 0.5"));

@@ -14,7 +14,7 @@ namespace UnityEngine.UI
 
     public class Button : Selectable
     {
-        public ButtonClickedEvent onClick { get; set; } = new ButtonClickedEvent();
+        public ButtonClickedEvent onClick { get; } = new ButtonClickedEvent();
 
         public class ButtonClickedEvent : UnityEvent
         {
