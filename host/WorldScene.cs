@@ -1,3 +1,5 @@
+// Host (Unity's part): the game scene's world: the fisherman with his rod, the fish, the lake, the rods,
+// lures and lakes to load, the camera and (for the start-up scene) the audio. Art is a blank placeholder.
 using System.Collections.Generic;
 using System.Linq;
 using Puppet2D;
@@ -8,12 +10,6 @@ using UnityEngine;
 
 namespace Host
 {
-    /// <summary>
-    /// The game scene's world, as the Unity scene holds it: the fisherman with his rod container and head,
-    /// the fish manager with its spawn areas and fish prefab, the lake (its triggers and numbers), screen
-    /// effects, the resources loader with a rod, lure and lake prefab per id of the shop sheet, and the
-    /// camera. Art is a blank placeholder.
-    /// </summary>
     public static class WorldScene
     {
         #region Numbers
@@ -85,16 +81,8 @@ namespace Host
             // The rod container turns on the hand joint, whose motor the controller drives.
             GameObject container = SceneUtil.Go("RodContainer", root.transform);
             container.tag = "Player";
-            container.transform.localPosition = Vector3.zero;
             container.transform.eulerAngles = new Vector3(0f, 0f, RodRestRotation);
-            Rigidbody2D containerBody = container.AddComponent<Rigidbody2D>();
-            containerBody.gravityScale = 0f;
-            containerBody.mass = RodContainerMass;
-            HingeJoint2D hand = container.AddComponent<HingeJoint2D>();
-            hand.connectedBody = body;
-            hand.useMotor = true;
-            hand.useLimits = true;
-            hand.motor = new JointMotor2D { motorSpeed = 0f, maxMotorTorque = 10000f };
+            HingeJoint2D hand = Hinge(container, RodContainerMass, body);
 
             GameObject handIK = SceneUtil.Go("HandIK", root.transform);
             handIK.transform.localPosition = new Vector3(-0.1f, 0.7f, 0f);
@@ -146,19 +134,15 @@ namespace Host
             // each box only gives a rect (kept out of the physics). FishGenerator halves the last one's count.
             Transform areas = SceneUtil.Go("SpawnAreas", manager.transform).transform;
             List<SpawnArea> spawnAreas = new List<SpawnArea>();
-            float[] bandTop = { -0.5f, -2f, -4.5f, -7f };
-            float[] bandBottom = { -2f, -4.5f, -7f, -9.5f };
+            float[] bands = { -0.5f, -2f, -4.5f, -7f, -9.5f };
             foreach (SpawnArea.DistanceType distance in new[] { SpawnArea.DistanceType.Close, SpawnArea.DistanceType.Far })
             {
                 float xMin = distance == SpawnArea.DistanceType.Close ? 4f : -6f;
                 float xMax = distance == SpawnArea.DistanceType.Close ? ShoreX - 1f : 4f;
-                for (int i = 0; i < bandTop.Length; i++)
+                for (int i = 0; i < 4; i++)
                 {
                     SpawnArea.AreaType type = (SpawnArea.AreaType)i;
-                    BoxCollider2D rect = SceneUtil.Add<BoxCollider2D>("Area" + type + distance, areas);
-                    rect.transform.position = new Vector3((xMin + xMax) / 2f, (bandTop[i] + bandBottom[i]) / 2f, 0f);
-                    rect.size = new Vector2(xMax - xMin, bandTop[i] - bandBottom[i]);
-                    rect.isTrigger = true;
+                    BoxCollider2D rect = Trigger("Area" + type + distance, areas, new Rect(xMin, bands[i + 1], xMax - xMin, bands[i] - bands[i + 1]));
                     rect.enabled = false;
                     SpawnArea area = new SpawnArea();
                     SceneUtil.Set(area, "_spawnRect", rect);
@@ -177,10 +161,7 @@ namespace Host
             return manager;
         }
 
-        /// <summary>
-        /// A fish: a kinematic body (dynamic once hooked) with its mouth joint, the skin parts, mouth, eyes,
-        /// bubbles, splash, title and glow.
-        /// </summary>
+        // A fish: a kinematic body (dynamic once hooked) with its mouth joint, skin, mouth, eyes, bubbles, splash, title, glow.
         private static GameObject BuildFishPrefab()
         {
             GameObject fish = SceneUtil.Go("Fish");
@@ -262,10 +243,8 @@ namespace Host
 
         #region Location
 
-        /// <summary>
-        /// The lake's numbers and its larvae, and the triggers the fish and lure meet: the air over the water,
-        /// the banks fish turn at, the main screen (fish near the fisherman) and the shore where a fish is caught.
-        /// </summary>
+        // The lake's numbers, its larvae and triggers: the air over the water, the banks fish turn at, the main
+        // screen (fish near the fisherman) and the shore where a fish is caught.
         private static GameLocation BuildLocation()
         {
             WaterBonusManager bonuses = new WaterBonusManager();
@@ -329,10 +308,8 @@ namespace Host
             return resource;
         }
 
-        /// <summary>
-        /// A rod: the reel at the handle, flexible parts hinged one to the next (the first to the container
-        /// when the rod is loaded), the tip on the last part, and the rope hanging from the last part.
-        /// </summary>
+        // A rod: the reel, flexible parts hinged one to the next (the first to the container when loaded),
+        // the tip and the rope on the last part.
         private static GameObject BuildRodPrefab(string id)
         {
             GameObject rod = SceneUtil.Go("Rod_" + id);
@@ -347,15 +324,8 @@ namespace Host
                 GameObject part = SceneUtil.Go("Part" + i, rod.transform);
                 part.tag = "Player";
                 part.transform.localPosition = new Vector3(-RodPartLength * (i + 1), 0f, 0f);
-                Rigidbody2D partBody = part.AddComponent<Rigidbody2D>();
-                partBody.gravityScale = 0f;
-                partBody.mass = RodPartMass;
-                HingeJoint2D partJoint = part.AddComponent<HingeJoint2D>();
-                partJoint.connectedBody = previous;
-                partJoint.useMotor = true;
-                partJoint.useLimits = true;
+                previous = Hinge(part, RodPartMass, previous).GetComponent<Rigidbody2D>();
                 parts[i] = part.transform;
-                previous = partBody;
             }
             Transform tip = SceneUtil.Go("Tip", parts[parts.Length - 1]).transform;
             tip.localPosition = Vector3.zero;
@@ -395,20 +365,35 @@ namespace Host
             return rod;
         }
 
-        /// <summary>
-        /// A rope node: a light body whose joint keeps it at most a segment from the next node.
-        /// </summary>
+        // A body without gravity on a motor hinge to connected, as the rod container and rod parts are.
+        private static HingeJoint2D Hinge(GameObject go, float mass, Rigidbody2D connected)
+        {
+            Rigidbody2D body = go.AddComponent<Rigidbody2D>();
+            body.gravityScale = 0f;
+            body.mass = mass;
+            HingeJoint2D joint = go.AddComponent<HingeJoint2D>();
+            joint.connectedBody = connected;
+            joint.useMotor = true;
+            joint.useLimits = true;
+            return joint;
+        }
+
+        // A body whose joint keeps it at most distance from the body it is connected to (rope nodes, lures).
+        private static Rigidbody2D Roped(GameObject go, float drag, float distance)
+        {
+            Rigidbody2D body = go.AddComponent<Rigidbody2D>();
+            body.drag = drag;
+            DistanceJoint2D joint = go.AddComponent<DistanceJoint2D>();
+            joint.autoConfigureConnectedAnchor = false;
+            joint.distance = distance;
+            joint.maxDistanceOnly = true;
+            return body;
+        }
+
         private static Node BuildNodePrefab()
         {
             GameObject node = SceneUtil.Go("Node");
-            Rigidbody2D body = node.AddComponent<Rigidbody2D>();
-            body.mass = NodeMass;
-            body.drag = NodeDrag;
-            DistanceJoint2D joint = node.AddComponent<DistanceJoint2D>();
-            joint.autoConfigureConnectedAnchor = false;
-            joint.autoConfigureDistance = false;
-            joint.distance = SegmentLength;
-            joint.maxDistanceOnly = true;
+            Roped(node, NodeDrag, SegmentLength).mass = NodeMass;
             Node component = node.AddComponent<Node>();
             EngineHost.MakePrefab(node);
             return component;
@@ -417,15 +402,9 @@ namespace Host
         private static GameObject BuildLurePrefab(string id)
         {
             GameObject lure = SceneUtil.Go("Lure_" + id);
-            Rigidbody2D body = lure.AddComponent<Rigidbody2D>();
-            body.drag = LureDrag;
+            Roped(lure, LureDrag, SegmentLength / 2f);
             lure.AddComponent<CapsuleCollider2D>();
             lure.AddComponent<SpriteRenderer>().sprite = Blank<Sprite>("Lure_" + id);
-            DistanceJoint2D joint = lure.AddComponent<DistanceJoint2D>();
-            joint.autoConfigureConnectedAnchor = false;
-            joint.autoConfigureDistance = false;
-            joint.distance = SegmentLength / 2f;
-            joint.maxDistanceOnly = true;
             SceneUtil.Set(lure.AddComponent<SimpleLureBehaviour>(), "_id", id);
             EngineHost.MakePrefab(lure);
             return lure;
@@ -452,10 +431,7 @@ namespace Host
             camera.AddComponent<ScaleCamera>();
         }
 
-        /// <summary>
-        /// The audio manager keeps itself across scene loads (DontDestroyOnLoad in its Awake) and the start-up
-        /// steps wait for it with the other services, so the start-up scene holds it (StartScene).
-        /// </summary>
+        // In the start-up scene (StartScene): the audio manager keeps itself across loads and start-up waits for it.
         internal static void BuildAudio()
         {
             AudioData data = ScriptableObject.CreateInstance<AudioData>();

@@ -1,6 +1,6 @@
-// Stand-in for Unity's 2D physics (Physics2D, Rigidbody2D, colliders, joints), plain:
-// bodies move by velocity and gravity, joints hold positions, overlapping colliders raise trigger messages.
-// No collision response.
+// Stand-in for Unity's 2D physics (Physics2D, Rigidbody2D, colliders, joints), plain: bodies move by velocity
+// and gravity, joints hold a distance or pin, hinge motors turn within limits, overlapping colliders raise
+// trigger messages. No collision response.
 using System;
 using System.Collections.Generic;
 
@@ -28,20 +28,15 @@ namespace UnityEngine
     {
         private const int Iterations = 20;
 
-        private static HashSet<long> _pairs = new HashSet<long>();
-        private static Dictionary<long, Collider2D[]> _pairColliders = new Dictionary<long, Collider2D[]>();
+        private static Dictionary<long, Collider2D[]> _pairs = new Dictionary<long, Collider2D[]>();
 
         internal static int StepCount;
 
         public static Vector2 gravity = new Vector2(0f, -9.81f);
 
         /// <summary>One step: move bodies, hold joints (Iterations passes), write poses, then trigger messages.</summary>
-        public static bool Simulate(float step)
+        public static void Simulate(float step)
         {
-            if (step <= 0f)
-            {
-                return false;
-            }
             StepCount++;
             var bodies = new List<Rigidbody2D>();
             foreach (var body in Object.FindObjectsOfType<Rigidbody2D>())
@@ -76,7 +71,6 @@ namespace UnityEngine
                 }
             }
             UpdateTriggers();
-            return true;
         }
 
         private static void UpdateTriggers()
@@ -96,7 +90,7 @@ namespace UnityEngine
                 bodies[i] = colliders[i].attachedRigidbody;
                 boxes[i] = colliders[i].WorldBox();
             }
-            var current = new HashSet<long>();
+            var current = new Dictionary<long, Collider2D[]>();
             for (int i = 0; i < colliders.Count; i++)
             {
                 for (int j = i + 1; j < colliders.Count; j++)
@@ -114,23 +108,22 @@ namespace UnityEngine
                         continue;
                     }
                     long key = PairKey(a, b);
-                    current.Add(key);
-                    if (!_pairs.Contains(key))
+                    Collider2D[] pair;
+                    if (!_pairs.TryGetValue(key, out pair))
                     {
-                        _pairColliders[key] = new[] { a, b };
+                        pair = new[] { a, b };
                         Send("OnTriggerEnter2D", a, b);
                         Send("OnTriggerEnter2D", b, a);
                     }
+                    current[key] = pair;
                 }
             }
-            foreach (long key in _pairs)
+            foreach (var pair in _pairs)
             {
-                if (!current.Contains(key))
+                if (!current.ContainsKey(pair.Key))
                 {
-                    Collider2D[] pair = _pairColliders[key];
-                    _pairColliders.Remove(key);
-                    Send("OnTriggerExit2D", pair[0], pair[1]);
-                    Send("OnTriggerExit2D", pair[1], pair[0]);
+                    Send("OnTriggerExit2D", pair.Value[0], pair.Value[1]);
+                    Send("OnTriggerExit2D", pair.Value[1], pair.Value[0]);
                 }
             }
             _pairs = current;
@@ -153,7 +146,7 @@ namespace UnityEngine
             GameObject target = receiver.gameObject;
             target.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
             Rigidbody2D body = receiver.attachedRigidbody;
-            if (body != null && body.gameObject != target && receiver != null)
+            if (body != null && body.gameObject != target)
             {
                 body.gameObject.SendMessage(message, other, SendMessageOptions.DontRequireReceiver);
             }
@@ -370,6 +363,8 @@ namespace UnityEngine
 
         public bool isTrigger { get; set; }
         public Vector2 offset { get; set; }
+        // Box and capsule colliders' size (a circle uses radius).
+        public Vector2 size { get; set; } = Vector2.one;
 
         public Rigidbody2D attachedRigidbody
         {
@@ -378,7 +373,7 @@ namespace UnityEngine
 
         internal virtual Vector2 HalfSize(Vector3 scale)
         {
-            return Vector2.zero;
+            return new Vector2(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y)) / 2f;
         }
 
         /// <summary>World box around the collider, rotation ignored.</summary>
@@ -393,22 +388,10 @@ namespace UnityEngine
 
     public class BoxCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
-
-        internal override Vector2 HalfSize(Vector3 scale)
-        {
-            return new Vector2(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y)) / 2f;
-        }
     }
 
     public class CapsuleCollider2D : Collider2D
     {
-        public Vector2 size { get; set; } = Vector2.one;
-
-        internal override Vector2 HalfSize(Vector3 scale)
-        {
-            return new Vector2(Mathf.Abs(size.x * scale.x), Mathf.Abs(size.y * scale.y)) / 2f;
-        }
     }
 
     public class CircleCollider2D : Collider2D
@@ -465,16 +448,11 @@ namespace UnityEngine
             }
         }
 
-        public Rigidbody2D attachedRigidbody
-        {
-            get { return GetComponent<Rigidbody2D>(); }
-        }
-
         /// <summary>Picks the bodies (false: nothing to hold, e.g. the connected body was destroyed or is not
         /// simulated); a joint not held in the last step (new, re-enabled, reconnected) configures itself.</summary>
         internal bool BeginStep(float dt)
         {
-            Body = attachedRigidbody;
+            Body = GetComponent<Rigidbody2D>();
             Other = _connectedBody;
             if (Body == null || !Body.InStep || ((object)Other != null && (Other == null || !Other.InStep)))
             {
@@ -545,26 +523,13 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Keeps the anchors at most (maxDistanceOnly) or exactly distance apart.</summary>
+    /// <summary>Keeps the anchors at most (maxDistanceOnly) or exactly distance apart. The distance is never
+    /// auto-configured (every caller turns that off).</summary>
     public class DistanceJoint2D : AnchoredJoint2D
     {
-        public DistanceJoint2D()
-        {
-            autoConfigureConnectedAnchor = false;
-        }
-
         public float distance { get; set; } = 1f;
-        public bool autoConfigureDistance { get; set; } = true;
+        public bool autoConfigureDistance { get; set; }
         public bool maxDistanceOnly { get; set; }
-
-        protected override void Configure()
-        {
-            base.Configure();
-            if (autoConfigureDistance)
-            {
-                distance = Vector2.Distance(AnchorPoint, ConnectedPoint);
-            }
-        }
 
         internal override void Solve()
         {
@@ -580,7 +545,7 @@ namespace UnityEngine
         }
     }
 
-    /// <summary>Pins the anchor to the connected anchor. jointAngle = connected rotation - body rotation - reference
+    /// <summary>Pins the anchor to the connected anchor. The joint angle = connected rotation - body rotation - reference
     /// (0 when configured); the motor turns it by motorSpeed deg/s (positive: the body clockwise relative to the
     /// connected one; the connected body turns when the body cannot), within limits when useLimits.</summary>
     public class HingeJoint2D : AnchoredJoint2D
@@ -592,11 +557,6 @@ namespace UnityEngine
         public bool useLimits { get; set; }
         public JointMotor2D motor { get; set; }
         public JointAngleLimits2D limits { get; set; }
-
-        public float jointAngle
-        {
-            get { return _angle; }
-        }
 
         private float OtherRotation
         {
