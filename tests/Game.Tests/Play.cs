@@ -25,6 +25,22 @@ namespace Game.Tests
         }
 
         /// <summary>
+        /// A run with remote loading, the sheet connector answering from the folder (none if it is missing).
+        /// </summary>
+        public static Play Remote(string sheetsDir)
+        {
+            Environment.SetEnvironmentVariable("GAME_SHEETS_DIR", sheetsDir);
+            try
+            {
+                return new Play(remote: true);
+            }
+            finally
+            {
+                Environment.SetEnvironmentVariable("GAME_SHEETS_DIR", null);
+            }
+        }
+
+        /// <summary>
         /// Debug.Log lines printed so far.
         /// </summary>
         public string Log { get { return _log.ToString(); } }

@@ -31,7 +31,7 @@ namespace Game.Tests
                 }
                 return name == "localize" ? json.TrimEnd().TrimEnd(']') + ",{\"id\":\"Location_1\",\"en\":\"Other\",\"ru\":\"\"}]" : json;
             });
-            Play play = Remote(sheets);
+            Play play = Play.Remote(sheets);
 
             Assert.StartsWith("panels: Pause", play.Do());
             Assert.Equal(17, GameBalance.Instance.GetFishTable().Count);
@@ -47,7 +47,7 @@ namespace Game.Tests
         [Fact]
         public void BrokenRemoteTableFallsBackToTheLocalSheetsAndALateAnswerEndsNothing()
         {
-            Play play = Remote(Sheets((name, json) => name == "fishes" ? "[{\"id\":" : json));
+            Play play = Play.Remote(Sheets((name, json) => name == "fishes" ? "[{\"id\":" : json));
 
             Assert.StartsWith("panels: Pause", play.Do());
             Assert.Contains("Exception", play.Log);
@@ -152,22 +152,6 @@ namespace Game.Tests
                 File.WriteAllText(Path.Combine(folder, Path.GetFileName(file)), edit(Path.GetFileNameWithoutExtension(file), File.ReadAllText(file)));
             }
             return folder;
-        }
-
-        /// <summary>
-        /// A run with remote loading, the sheet connector answering from the folder.
-        /// </summary>
-        private static Play Remote(string sheets)
-        {
-            Environment.SetEnvironmentVariable("GAME_SHEETS_DIR", sheets);
-            try
-            {
-                return new Play(remote: true);
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GAME_SHEETS_DIR", null);
-            }
         }
 
         /// <summary>

@@ -50,7 +50,7 @@ namespace Game.Tests
                 File.WriteAllText(Path.Combine(sheets, Path.GetFileName(file)), File.ReadAllText(file).Replace("\"isDevOn\":false", "\"isDevOn\":true"));
             }
 
-            string shown = WithSheets(sheets, () => new Play(remote: true).Do());
+            string shown = Play.Remote(sheets).Do();
 
             // The dev row: money set, tutorial skipped (so the daily reward comes first).
             Assert.StartsWith("panels: DailyReward", shown);
@@ -60,7 +60,7 @@ namespace Game.Tests
         [Fact]
         public void SilentSheetConnectorFallsBackToTheLocalSheetsAfterTheTimeout()
         {
-            string shown = WithSheets(Path.Combine(Path.GetTempPath(), "game-tests", "no-sheets"), () => new Play(remote: true).Do());
+            string shown = Play.Remote(Path.Combine(Path.GetTempPath(), "game-tests", "no-sheets")).Do();
 
             Assert.StartsWith("panels: Pause", shown);
             Assert.Contains("timer: 60.00", shown);
@@ -106,19 +106,6 @@ namespace Game.Tests
             play = new Play(play.SaveDir);
             play.Do("focus off", "focus on", "quit");
             Assert.Equal("true", Saved(play, "game_data_save", "NeedAnimateGears"));
-        }
-
-        private static string WithSheets(string folder, Func<string> run)
-        {
-            Environment.SetEnvironmentVariable("GAME_SHEETS_DIR", folder);
-            try
-            {
-                return run();
-            }
-            finally
-            {
-                Environment.SetEnvironmentVariable("GAME_SHEETS_DIR", null);
-            }
         }
 
         /// <summary>
