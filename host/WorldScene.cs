@@ -37,12 +37,13 @@ namespace Host
         private const int MaxLength = 10;
 
         // Joints share their corrections by inverse mass: the rod is far heavier than the line, and a node
-        // weighs as much as a fish (prefabWeight) so the line can pull one in. Drag slows the lure's cast and
+        // weighs half a light fish (prefabWeight): the line pulls a fish in, and one fighting a held line holds
+        // against it until it is lost (FightFishState's TimeToDiscard). Drag slows the lure's cast and
         // sinking; the heavier line's drag keeps it from swinging the sunk lure back under the tip within seconds,
         // so fish can follow the lure.
         private const float RodContainerMass = 10000f;
         private const float RodPartMass = 1000f;
-        private const float NodeMass = 1f;
+        private const float NodeMass = 0.5f;
         private const float LureDrag = 2f;
         private const float NodeDrag = 2f;
 
@@ -244,7 +245,8 @@ namespace Host
         #region Location
 
         // The lake's numbers, its larvae and triggers: the air over the water, the banks fish turn at, the main
-        // screen (fish near the fisherman) and the shore where a fish is caught.
+        // screen (the lake's half by the fisherman, around the rod's tip and the line's reach, where a hooked fish
+        // fights) and the shore where a fish is caught.
         private static GameLocation BuildLocation()
         {
             WaterBonusManager bonuses = new WaterBonusManager();
@@ -261,7 +263,7 @@ namespace Host
             Trigger("Air", root, new Rect(-LakeLength / 2f, WaterTop, LakeLength, 20f));
             Trigger("LeftBank", root, new Rect(-LakeLength / 2f - 1f, WaterDepth, 1f, WaterTop - WaterDepth)).gameObject.layer = LayerMask.NameToLayer("bg");
             Trigger("RightBank", root, new Rect(ShoreX, WaterDepth, 1f, WaterTop - WaterDepth)).gameObject.layer = LayerMask.NameToLayer("bg");
-            Trigger("MainScreen", root, new Rect(6f, WaterDepth - 2f, 14f, 22f)).gameObject.AddComponent<MainScreenTrigger>();
+            Trigger("MainScreen", root, new Rect(0f, WaterDepth - 2f, LakeLength / 2f, 22f)).gameObject.AddComponent<MainScreenTrigger>();
             Trigger("DieTrigger", root, new Rect(Pivot.x - 4.5f, WaterTop + 0.5f, 7f, 7.5f)).gameObject.AddComponent<DieTrigger>();
             SceneUtil.Add<BoxCollider>("Water3DTrigger", root).transform.position = new Vector3(0f, (WaterTop + WaterDepth) / 2f, 0f);
             return location;

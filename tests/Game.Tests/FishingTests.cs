@@ -52,6 +52,13 @@ namespace Game.Tests
             Assert.Contains("panels: TutorialLuringFish", shown);
             Assert.DoesNotContain("TutorialUnpressed", shown);
             Assert.True(Main.Instance.ActiveLure.InWater && Main.Instance.ActiveLure.Position.x < 4f);
+
+            // The hooked fish is in the main screen: the fight step shows; once it is caught, the tutorial ends.
+            WaitForBite(play);
+            Assert.Contains("panels: TutorialFightFish", play.Do("wait 0.1"));
+            Reel(play);
+            Assert.DoesNotContain("Tutorial", play.Do("wait 3"));
+            Assert.Equal((int)Tutorial.Status.EndFightFish, Saved().TutorialStatus);
         }
 
         [Fact]
@@ -80,6 +87,18 @@ namespace Game.Tests
             Assert.Equal(data.Weight, Saved().RecordWeight);
             Assert.Equal(1, Saved().RecordCount);
             Assert.Equal(data.Experience, Saved().CharacterExperience);
+        }
+
+        [Fact]
+        public void HoldingANearFishPastTheDiscardTimeLosesIt()
+        {
+            Play play = Trained(0f);
+            play.Do(Cast);
+            FishBehaviourBase fish = WaitForBite(play);
+            Assert.True(fish.IsNear);
+            play.Do("hold", "wait 4.5");
+            Assert.Null(Main.Instance.ActiveLure.Fish);
+            Assert.Equal(0, Main.Instance.Data.MainCharacter.Data.NumberOfCatched);
         }
 
         [Fact]
