@@ -119,6 +119,7 @@ namespace UltimateFishmaster.UI
 
         private void CalculateHalfTime()
         {
+            _savedHalfTime = DateTime.MinValue;
             float halfTime = _time / 2;
             var incubators = Save.GetIncubators();
             

@@ -160,9 +160,9 @@ namespace UltimateFishmaster.UI
             HideAllPanels();
             if (panel != null)
             {
-                panel.SetFish(fishId);
                 _background.gameObject.SetActive(true);
                 panel.Show();
+                panel.SetFish(fishId);
                 _currentPanels.Add(panel);
             }
         }

@@ -130,6 +130,30 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void NoFreeIncubatorShowsItsMessageOnTheFirstOpening()
+        {
+            Play play = AfterSession(s =>
+            {
+                s.AddIncubator("id_0002");
+                s.CountHatchers = 1;
+            }, "id_0001");
+            string shown = play.Do("wait 2", "click Incubate");
+            Assert.Contains("Incubate/Count: x0", shown);
+            Assert.Contains("Incubate/NoIncubators", shown);
+        }
+
+        [Fact]
+        public void SpeedUpOnABoxWhoseEggHatchedWhileAwayChangesNothing()
+        {
+            Play play = AfterSession(s => s.AddIncubator("id_0003"), "id_0001");
+            play.Do("wait 2", "click SellAll", "wait 1", "click Results/BackButton", "click HatchersButton", "wait 1", "click SpeedUp", "wait 1");
+            Assert.Contains("EndIncubate", play.Do("focus off", "wait 200", "focus on", "wait 4"));
+            play.Do("click EndIncubate/BackButton", "wait 1", "click SpeedUp", "wait 1");
+            Assert.DoesNotContain("Exception", play.Log);
+            Assert.Empty(Main.Instance.Save.GetIncubators());
+        }
+
+        [Fact]
         public void IncubatorDueWhileAwayHatchesThroughTheTimerButNotOverResults()
         {
             Play play = AfterSession(s =>
@@ -146,6 +170,32 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void FishPanelListsEverySpeciesUnderItsLake()
+        {
+            Play play = new Play();
+            string shown = play.Do("click SettingsButton", "click DevButton", "click UnlockFishes", "click DevBack", "click Settings/BackButton", "click FishesButton");
+            Localization text = Main.Instance.Localization;
+            FishSettings[] species = GameBalance.Instance.GetFishTable().List.Where(f => !string.IsNullOrEmpty(f.id)).ToArray();
+            string lake = null;
+            int listed = 0;
+            foreach (string line in shown.Split('\n'))
+            {
+                string[] parts = line.Trim().Split(new[] { ": " }, 2, StringSplitOptions.None);
+                if (parts[0].EndsWith("/name"))
+                {
+                    lake = parts[1];
+                }
+                else if (parts[0] == "Fish/Name")
+                {
+                    FishSettings fish = species.Single(f => text.Get("Fish_" + f.id) == parts[1]);
+                    Assert.Equal(text.Get("after_lake") + " " + text.Get("Location_" + (fish.avaliableAfterLake + 1)), lake);
+                    listed++;
+                }
+            }
+            Assert.Equal(species.Length, listed);
+        }
+
+        [Fact]
         public void FishPanelListsSpeciesByLakeAndPaysFishCoinsOnce()
         {
             Play play = AfterSession(s => s.GameData.FishCoinsBonusTime = DateTime.Now.AddHours(-3), "id_0001", "id_0009");
@@ -154,11 +204,11 @@ namespace Game.Tests
             Assert.Contains("FishCoins/Count: 9", shown);
 
             shown = play.Do("click FishesButton", "wait 1");
-            Assert.Contains("Fishes/Count: CAUGHT 2 OF 17", shown);
+            Assert.Contains("Fishes/Count: CAUGHT 2 OF 18", shown);
             Assert.Contains("name: Lake: Quiet Pond", shown);
             Assert.Contains("name: Lake: Willow River", shown);
             Assert.Contains("Fish/Name: Sun Minnow", shown);
-            Assert.Equal(15, Count(shown, "Fish/Name: ?"));
+            Assert.Equal(16, Count(shown, "Fish/Name: ?"));
             Assert.Equal(2, Count(shown, "/New: new"));
 
             Assert.Contains("money: 28", play.Do("click CollectCoins", "wait 1"));

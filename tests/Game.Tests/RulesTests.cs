@@ -34,7 +34,7 @@ namespace Game.Tests
             Play play = Play.Remote(sheets);
 
             Assert.StartsWith("panels: Pause", play.Do());
-            Assert.Equal(17, GameBalance.Instance.GetFishTable().Count);
+            Assert.Equal(18, GameBalance.Instance.GetFishTable().Count);
             Assert.Equal("Quiet Pond", Main.Instance.Localization.Get("Location_1"));
             Assert.Equal(string.Empty, Main.Instance.Localization.Get("no_such_key"));
 
@@ -52,14 +52,14 @@ namespace Game.Tests
             Assert.StartsWith("panels: Pause", play.Do());
             Assert.Contains("Exception", play.Log);
             Assert.True(UnityEngine.Time.realtimeSinceStartup >= Host.StartScene.MaxLoadingTimeOut);
-            Assert.Equal(17, GameBalance.Instance.GetFishTable().Count);
+            Assert.Equal(18, GameBalance.Instance.GetFishTable().Count);
 
             // The failed parse left the balance listening: a late answer ends its loading but not the data initializer's
             // again, and adds no second copy of the rows to the local tables in use.
             int[] ends = CountEnds();
             Answer(LocalSheets);
             Assert.Equal(new[] { 1, 0 }, ends);
-            Assert.Equal(17, GameBalance.Instance.GetFishTable().Count);
+            Assert.Equal(18, GameBalance.Instance.GetFishTable().Count);
             Assert.Equal(3, GameBalance.Instance.GetLocationsTable().List.Count());
         }
 
