@@ -133,7 +133,10 @@ namespace UltimateFishmaster
                 _ambientSound = PlayAmbient(_audioData.Ambient);
             }
             
-            _ambientSound.UnPause();
+            if (_ambientSound != null)
+            {
+                _ambientSound.UnPause();
+            }
         }
 
         public void PauseGameAmbient()
@@ -158,7 +161,10 @@ namespace UltimateFishmaster
                 _mainMusic = PlayAmbient(_audioData.AmbientMusic);
             }
 
-            _mainMusic.UnPause();
+            if (_mainMusic != null)
+            {
+                _mainMusic.UnPause();
+            }
         }
 
         public void PauseBackgroundMusic()
@@ -292,7 +298,7 @@ namespace UltimateFishmaster
             }
 
             AudioClip reel = _audioData.Reel;
-            _nextReelAllowed = Time.realtimeSinceStartup + reel.length;
+            _nextReelAllowed = Time.realtimeSinceStartup + (reel != null ? reel.length : 0f);
             PlayOnce(reel);
         }
         

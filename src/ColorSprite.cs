@@ -33,8 +33,8 @@ namespace UltimateFishmaster
         public override void SetColor(Color color)
         {
             newColor = color;
-            // White is skipped, so a white tint leaves the sprite at whatever colour it last had.
-            if (color == Color.white) return;
+            // White before any tint is skipped; after one, white multiplies back to the starting colour.
+            if (color == Color.white && !_isInitialized) return;
 
             // The base colour is captured on the first non-white call only. Later tints multiply
             // from it, not from the already tinted colour, so tints never compound.

@@ -134,9 +134,8 @@ namespace UltimateFishmaster
         private IEnumerator Fade(bool enabled)
         {
             float timer = 0;
-            // WaitForSeconds uses scaled time, so with time scale at zero this delay does not end,
-            // although the fade below uses unscaled time.
-            yield return new WaitForSeconds(enabled ? _enableDelay : _disableDelay);
+            // The delay, like the fade below, runs in unscaled time.
+            yield return new WaitForSecondsRealtime(enabled ? _enableDelay : _disableDelay);
 
             // A zero _fadeTime skips the loop. The final SetTargetAlpha always lands on the exact
             // target.

@@ -510,6 +510,10 @@ namespace UltimateFishmaster
 				_waterDetector.OnEnterEventHandler.RemoveListener(Splash);
 				_waterDetector.OnExitEventHandler.RemoveListener(Splash);
 			}
+			if (Main.Instance != null)
+			{
+				Main.Instance.Data.GameGui.OnUpdateStateEventHandler.RemoveListener(OnUpdateGameState);
+			}
 		}
 
 		protected abstract void InitializeController();

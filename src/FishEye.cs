@@ -18,7 +18,7 @@ namespace UltimateFishmaster
 
         private void Start()
         {
-            _defaultPosition = transform.position;
+            _defaultPosition = transform.localPosition;
         }
 
         private void Update()
@@ -30,9 +30,10 @@ namespace UltimateFishmaster
 
             if (_target != null)
             {
-                Vector3 offset = _target.position - _defaultPosition;
+                Vector3 center = transform.parent.TransformPoint(_defaultPosition);
+                Vector3 offset = _target.position - center;
                 offset.Normalize();
-                transform.position = _defaultPosition + offset * _radius;
+                transform.position = center + offset * _radius;
             }
         }
     }

@@ -5,8 +5,8 @@ namespace UltimateFishmaster
 {
     public abstract class FishStateManager
     {
-        private const int MinStateWorkTime = 2;
-        private const int MaxStateWorkTime = 3;
+        private const float MinStateWorkTime = 2f;
+        private const float MaxStateWorkTime = 3f;
         private const float DelayedToChangeState = 0.1f;
 
         private FishStateBase _state;

@@ -172,7 +172,7 @@ namespace UltimateFishmaster
             _defaultColor = _lineRenderer.startColor;
             Draw ();
             UpdateWeight (0f);
-            InitializeLength (_balanceSettings.length);
+            InitializeLength (_balanceSettings != null ? _balanceSettings.length : DefaultLength);
         }
 
         private void InitializeLength (int length)

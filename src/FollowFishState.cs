@@ -72,7 +72,7 @@ namespace UltimateFishmaster
             }
 
             UpdateTimer();
-            if (ActiveLure.IsEmpty && ActiveLure.IsReady && ActiveLure.InWater)
+            if (_time <= FollowTime && ActiveLure.IsEmpty && ActiveLure.IsReady && ActiveLure.InWater)
             {
                 Follow();
                 UpdateRotationValue();

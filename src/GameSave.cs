@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 using Random = UnityEngine.Random;
@@ -122,6 +123,8 @@ namespace UltimateFishmaster
 		public void DeleteGameSave()
 		{
 			_gameDataSave = new GameSaveData();
+			_hatchedFishes = new List<string>();
+			_incubatorsData = new List<IncubatorData>();
 			PlayerPrefs.DeleteKey(GameDataSaveKey);
 		}
 
@@ -241,7 +244,7 @@ namespace UltimateFishmaster
 		private List<IncubatorData> _incubatorsData = new List<IncubatorData>();
 		public void AddIncubator(string id)
 		{
-			if (!_incubatorsData.Exists(item => item.id == id) && _incubatorsData.Count < _countHatchers)
+			if (!_incubatorsData.Exists(item => item.id == id) && _incubatorsData.Count < CountHatchers)
 			{
 				IncubatorData data = new IncubatorData();
 				data.id = id;
@@ -325,12 +328,12 @@ namespace UltimateFishmaster
 			{
 				string[] res = str.Split(separator);
 				id = res[0];
-				DateTime.TryParse(res[1], out time);
+				DateTime.TryParse(res[1], CultureInfo.InvariantCulture, DateTimeStyles.None, out time);
 			}
 
 			public override string ToString()
 			{
-				return id + separator + time.ToString();
+				return id + separator + time.ToString(CultureInfo.InvariantCulture);
 			}
 
 		}
@@ -401,13 +404,13 @@ namespace UltimateFishmaster
 				{
 					if (string.IsNullOrEmpty(DailyRewardShownTimeString))
 					{
-						DailyRewardShownTimeString = new DateTime().ToString();
+						DailyRewardShownTimeString = new DateTime().ToString(CultureInfo.InvariantCulture);
 					}
-					return DateTime.Parse(DailyRewardShownTimeString);
+					return DateTime.Parse(DailyRewardShownTimeString, CultureInfo.InvariantCulture);
 				}
 				set
 				{
-					DailyRewardShownTimeString = value.ToString();
+					DailyRewardShownTimeString = value.ToString(CultureInfo.InvariantCulture);
 				}
 			}
 
@@ -417,13 +420,13 @@ namespace UltimateFishmaster
 				{
 					if (string.IsNullOrEmpty(OneDayBonusString))
 					{
-						OneDayBonusString = new DateTime().ToString();
+						OneDayBonusString = new DateTime().ToString(CultureInfo.InvariantCulture);
 					}
-					return DateTime.Parse(OneDayBonusString);
+					return DateTime.Parse(OneDayBonusString, CultureInfo.InvariantCulture);
 				}
 				set
 				{
-					OneDayBonusString = value.ToString();
+					OneDayBonusString = value.ToString(CultureInfo.InvariantCulture);
 				}
 			}
 
@@ -433,13 +436,13 @@ namespace UltimateFishmaster
 				{
 					if (string.IsNullOrEmpty(OneWeekBonusString))
 					{
-						OneWeekBonusString = new DateTime().ToString();
+						OneWeekBonusString = new DateTime().ToString(CultureInfo.InvariantCulture);
 					}
-					return DateTime.Parse(OneWeekBonusString);
+					return DateTime.Parse(OneWeekBonusString, CultureInfo.InvariantCulture);
 				}
 				set
 				{
-					OneWeekBonusString = value.ToString();
+					OneWeekBonusString = value.ToString(CultureInfo.InvariantCulture);
 				}
 			}
 
@@ -449,13 +452,13 @@ namespace UltimateFishmaster
 				{
 					if (string.IsNullOrEmpty(DoubleBonusString))
 					{
-						DoubleBonusString = new DateTime().ToString();
+						DoubleBonusString = new DateTime().ToString(CultureInfo.InvariantCulture);
 					}
-					return DateTime.Parse(DoubleBonusString);
+					return DateTime.Parse(DoubleBonusString, CultureInfo.InvariantCulture);
 				}
 				set
 				{
-					DoubleBonusString = value.ToString();
+					DoubleBonusString = value.ToString(CultureInfo.InvariantCulture);
 				}
 			}
 			public DateTime FishCoinsBonusTime
@@ -464,13 +467,13 @@ namespace UltimateFishmaster
 				{
 					if (string.IsNullOrEmpty(FishCoinsBonusTimeString))
 					{
-						FishCoinsBonusTimeString = new DateTime().ToString();
+						FishCoinsBonusTimeString = new DateTime().ToString(CultureInfo.InvariantCulture);
 					}
-					return DateTime.Parse(FishCoinsBonusTimeString);
+					return DateTime.Parse(FishCoinsBonusTimeString, CultureInfo.InvariantCulture);
 				}
 				set
 				{
-					FishCoinsBonusTimeString = value.ToString();
+					FishCoinsBonusTimeString = value.ToString(CultureInfo.InvariantCulture);
 				}
 			}
 			public DateTime CloseApp
@@ -479,13 +482,13 @@ namespace UltimateFishmaster
 				{
 					if (string.IsNullOrEmpty(CloseAppString))
 					{
-						CloseAppString = new DateTime().ToString();
+						CloseAppString = new DateTime().ToString(CultureInfo.InvariantCulture);
 					}
-					return DateTime.Parse(CloseAppString);
+					return DateTime.Parse(CloseAppString, CultureInfo.InvariantCulture);
 				}
 				set
 				{
-					CloseAppString = value.ToString();
+					CloseAppString = value.ToString(CultureInfo.InvariantCulture);
 				}
 			}
 

@@ -22,7 +22,7 @@ namespace UltimateFishmaster
 
 		public int VersionCode
 		{
-			get { return _version * 10000 + _subVersion * 1000 + _build; }
+			get { return _version * 10000000 + _subVersion * 10000 + _build; }
 		}
 	}
 }

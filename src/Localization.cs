@@ -61,6 +61,7 @@ namespace UltimateFishmaster
         public void ChangeLanguage(string language)
         {
             _currentLangIndex = GetLangIndex(language);
+            _currentLang = _langs[_currentLangIndex];
         }
 
         private void InitializeLangList()

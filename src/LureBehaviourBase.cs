@@ -233,11 +233,12 @@ namespace UltimateFishmaster
 
         protected virtual void OnDiscardFish ()
         {
-            // The IsEmpty setter calls UpdateState, which resets the timer and gravity.
+            // The IsEmpty setter calls UpdateState, which resets the timer and gravity and, with
+            // the fish gone, gives the rod the empty weight.
             _time = 0f;
-            IsEmpty = true;
             Fish.SetFree ();
             Fish = null;
+            IsEmpty = true;
             _jointTransform = null;
             IsReady = false;
             ActiveFishingRod.Rope.Renderer.SetDefaultColor ();

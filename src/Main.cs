@@ -181,7 +181,8 @@ namespace UltimateFishmaster
                     Instance.Save.GameData.NeedAnimateGears = true;
                     Instance.Save.SaveAll();
                 }
-                Instance.Save.GameData.CloseApp = UnbiasedTime.Instance.Now();
+                // Cleared while in focus, so the next loss of focus or quit writes its time.
+                Instance.Save.GameData.CloseApp = default(DateTime);
             }
         }
 

@@ -99,7 +99,7 @@ namespace UltimateFishmaster
                 }
             }
 
-            if (Main.Instance.Data.MainCharacter.FishingRod == null)
+            if (Main.Instance == null || Main.Instance.Data.MainCharacter.FishingRod == null)
             {
                 return;
             }
@@ -170,7 +170,7 @@ namespace UltimateFishmaster
 
         private void StartReelingFish()
         {
-            if (!ActiveLure.IsEmpty)
+            if (!ActiveLure.IsEmpty && !_isReeling)
             {
                 _isReeling = true;
                 Main.Instance.StartCoroutine(ReelWithFish());

@@ -20,6 +20,7 @@ namespace UltimateFishmaster
         {
             _lures.Sort();
             _rods.Sort();
+            _locations.Sort();
         }
 
         public GameObject GetLureObjectById(string id)
@@ -39,7 +40,7 @@ namespace UltimateFishmaster
 
         /// <summary>
         /// BinarySearch needs the list in the order GameResource compares by; Initialize sorts
-        /// lures and rods that way. The probe is built from the id alone.
+        /// lures, rods and locations that way. The probe is built from the id alone.
         /// </summary>
         GameObject GetObjectById(List<GameResource> list, string id)
         {

@@ -50,37 +50,34 @@ namespace UltimateFishmaster
 		{
 			var activeLurePosition = ActiveLure.Position;
 			
-			if (activeLurePosition.x < startCameraPosition.x)
+			var height = Mathf.Abs(startCameraPosition.y - activeLurePosition.y);
+			var ortoInHeight = height / _ortoHeight;
+
+			if (activeLurePosition.x > startCameraPosition.x && ortoInHeight <= DefaultOrtoSize)
 			{
-				var height = Mathf.Abs(startCameraPosition.y - activeLurePosition.y);
-				var ortoInHeight = height / _ortoHeight;
+				base.UpdatePosition();
 
-				if (activeLurePosition.x > startCameraPosition.x && ortoInHeight <= DefaultOrtoSize)
-				{
-					base.UpdatePosition();
+				var temperatureHalfScreenHeight = GetHalfScreenHeight();
+				var playingHeight = _defaultPositionY - (temperatureHalfScreenHeight - _defaultHalfScreenHeight);
+				var lowerHeight = Main.Instance.ActiveLocation.WaterDepth + temperatureHalfScreenHeight;
 
-					var temperatureHalfScreenHeight = GetHalfScreenHeight();
-					var playingHeight = _defaultPositionY - (temperatureHalfScreenHeight - _defaultHalfScreenHeight);
-					var lowerHeight = Main.Instance.ActiveLocation.WaterDepth + temperatureHalfScreenHeight;
+				var yPosition = Mathf.Clamp(
+					Mathf.Lerp(targetCamera.transform.position.y, ActiveLure.Position.y, Time.deltaTime * 5),
+					lowerHeight, playingHeight);
 
-					var yPosition = Mathf.Clamp(
-						Mathf.Lerp(targetCamera.transform.position.y, ActiveLure.Position.y, Time.deltaTime * 5),
-						lowerHeight, playingHeight);
-
-					transform.position = new Vector3(cameraPosition.x, yPosition, startCameraPosition.z);
-				}
-				else if (!ActiveLure.IsEmpty)
-				{
-					var width = Mathf.Abs(startCameraPosition.x - activeLurePosition.x);
-					var ortoInWidth = width / _ortoWidth;
-					var decision = Mathf.Max(ortoInWidth, ortoInHeight);
-					targetCamera.orthographicSize = Mathf.Lerp(targetCamera.orthographicSize
-						, Mathf.Clamp(decision, DefaultOrtoSize, 15.36f), Time.deltaTime * 5 / 4);
-					targetCamera.transform.position = Vector3.Lerp(targetCamera.transform.position, new Vector3(
-						startCameraPosition.x - (GetHalfScreenWidth() - _defaultHalfScreenWidth),
-						_defaultPositionY - (GetHalfScreenHeight() - _defaultHalfScreenHeight),
-						targetCamera.transform.position.z), Time.deltaTime * 5 / 3);
-				}
+				transform.position = new Vector3(cameraPosition.x, yPosition, startCameraPosition.z);
+			}
+			else if (!ActiveLure.IsEmpty)
+			{
+				var width = Mathf.Abs(startCameraPosition.x - activeLurePosition.x);
+				var ortoInWidth = width / _ortoWidth;
+				var decision = Mathf.Max(ortoInWidth, ortoInHeight);
+				targetCamera.orthographicSize = Mathf.Lerp(targetCamera.orthographicSize
+					, Mathf.Clamp(decision, DefaultOrtoSize, 15.36f), Time.deltaTime * 5 / 4);
+				targetCamera.transform.position = Vector3.Lerp(targetCamera.transform.position, new Vector3(
+					startCameraPosition.x - (GetHalfScreenWidth() - _defaultHalfScreenWidth),
+					_defaultPositionY - (GetHalfScreenHeight() - _defaultHalfScreenHeight),
+					targetCamera.transform.position.z), Time.deltaTime * 5 / 3);
 			}
 		}
 

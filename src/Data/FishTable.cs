@@ -53,7 +53,7 @@ namespace UltimateFishmaster.Data
             var list = new List<string>();
             foreach ( var fish in this.list )
             {
-                if ( !fish.avalibale )
+                if ( fish.avalibale )
                 {
                     list.Add( fish.id );
                 }

@@ -1,4 +1,5 @@
-// Stand-in for Unity's coroutine types: YieldInstruction, WaitForSeconds, WaitForEndOfFrame, Coroutine, AsyncOperation.
+// Stand-in for Unity's coroutine types: YieldInstruction, WaitForSeconds, WaitForSecondsRealtime, WaitForEndOfFrame,
+// Coroutine, AsyncOperation.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -16,6 +17,31 @@ namespace UnityEngine
         public WaitForSeconds(float seconds)
         {
             _seconds = seconds;
+        }
+    }
+
+    // Runs nested, a frame at a time, until the seconds have passed in unscaled time.
+    public sealed class WaitForSecondsRealtime : IEnumerator
+    {
+        private readonly float _end;
+
+        public WaitForSecondsRealtime(float seconds)
+        {
+            _end = Time.realtimeSinceStartup + seconds;
+        }
+
+        public object Current
+        {
+            get { return null; }
+        }
+
+        public bool MoveNext()
+        {
+            return Time.realtimeSinceStartup < _end - EngineHost.Epsilon;
+        }
+
+        public void Reset()
+        {
         }
     }
 

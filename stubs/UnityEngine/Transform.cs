@@ -129,6 +129,11 @@ namespace UnityEngine
             get { return _parent == null ? localScale : Vector3.Scale(_parent.lossyScale, localScale); }
         }
 
+        public Vector3 TransformPoint(Vector3 point)
+        {
+            return position + rotation * Vector3.Scale(lossyScale, point);
+        }
+
         private static float Div(float a, float b)
         {
             return b == 0f ? 0f : a / b;

@@ -73,6 +73,9 @@ namespace Game.Tests
 
             FishBehaviourBase fish = WaitForBite(play);
             FishData data = fish.Data;
+            // The eye that watched the lure stays on the fish that swam to it.
+            Transform eye = fish.GetComponentInChildren<FishEye>().transform;
+            Assert.True(Vector3.Distance(eye.position, eye.parent.position) < 0.05f);
             float time = Timer() + Time.time;
             Reel(play);
             string shown = play.Do("wait 2");
@@ -99,6 +102,8 @@ namespace Game.Tests
             play.Do("hold", "wait 4.5");
             Assert.Null(Main.Instance.ActiveLure.Fish);
             Assert.Equal(0, Main.Instance.Data.MainCharacter.Data.NumberOfCatched);
+            // The rod bends back to the empty lure's weight.
+            Assert.Equal(-1f, Main.Instance.ActiveFishingRod.FlexibleParts[1].GetComponent<HingeJoint2D>().limits.min);
         }
 
         [Fact]

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Text.Json.Nodes;
 using UltimateFishmaster;
 using UltimateFishmaster.Data;
 using UltimateFishmaster.UI;
@@ -131,6 +132,36 @@ namespace Game.Tests
             Assert.All(species, f => Assert.True(f.avaliableAfterLake <= 1 && f.avaliableAfterUnlock != "id_0005", f.id));
             Assert.Contains(species, f => f.avaliableAfterLake == 1);
             Assert.Contains(species, f => f.avaliableAfterUnlock == "id_0001" || f.avaliableAfterUnlock == "id_0003");
+        }
+
+        [Fact]
+        public void SheetsMayHideAFishLeaveOutTheFirstRodRowAndListTheLakesInAnyOrder()
+        {
+            Play play = Play.Remote(Sheets((name, json) =>
+            {
+                JsonArray rows = JsonNode.Parse(json).AsArray();
+                if (name == "fishes")
+                {
+                    rows[1]["avalibale"] = false;
+                }
+                if (name == "rods")
+                {
+                    rows.RemoveAt(0);
+                }
+                if (name == "shop")
+                {
+                    List<JsonNode> lakes = rows.Where(r => (string)r["type"] == "location").ToList();
+                    lakes.ForEach(r => rows.Remove(r));
+                    lakes.AsEnumerable().Reverse().ToList().ForEach(rows.Add);
+                }
+                return rows.ToJsonString();
+            }));
+
+            Assert.Contains("Gui/LocationName: Quiet Pond", play.Do("click StartButton", "wait 0.6", "hold", "wait 1"));
+            Assert.Contains("panels: TutorialLuringFish", play.Do("release", "wait 3.5"));
+            Assert.DoesNotContain("Exception", play.Log);
+            Assert.False(GameBalance.Instance.GetFish("id_0002").avalibale);
+            Assert.DoesNotContain(Species(), f => f.id == "id_0002");
         }
 
         #region Helpers

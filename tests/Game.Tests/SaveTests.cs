@@ -1,3 +1,6 @@
+using System;
+using System.Globalization;
+using UltimateFishmaster;
 using Xunit;
 
 namespace Game.Tests
@@ -25,6 +28,56 @@ namespace Game.Tests
             Assert.Equal("false", StartUpTests.Saved(play, "settings_data_save", "Sound"));
             // The welcome tutorial was passed: the next step follows at once.
             Assert.StartsWith("panels: TutorialPressed", play.Do("click Fishes/BackButton", "click StartButton", "wait 1"));
+        }
+
+        [Fact]
+        public void IncubatorsFillTheSavedCountAndAClearedSaveKeepsNoOldFish()
+        {
+            new Play();
+            GameSave save = new GameSave();
+            save.AddIncubator("id_0001");
+            save.AddIncubator("id_0002");
+            save.AddIncubator("id_0003");
+            Assert.Equal(3, save.GetIncubators().Count);
+
+            // A hatch that frees one of five bought incubators leaves five.
+            save.CountHatchers = 5;
+            save.AddIncubator("id_0004");
+            save.AddIncubator("id_0005");
+            save.RemoveIncubator("id_0001");
+            save.AddIncubator("id_0006");
+            Assert.Equal(5, save.GetIncubators().Count);
+
+            save.AddHatchedFish("id_0007");
+            save.DeleteGameSave();
+            save.AddHatchedFish("id_0008");
+            save.AddIncubator("id_0009");
+            Assert.Equal("id_0008", save.GameData.HatchedFishList);
+            Assert.Equal("id_0009", Assert.Single(save.GetIncubators()).id);
+        }
+
+        [Fact]
+        public void DatesSavedUnderOneLanguageAreReadUnderAnother()
+        {
+            CultureInfo culture = CultureInfo.CurrentCulture;
+            try
+            {
+                CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+                Play play = new Play();
+                Main.Instance.Save.AddIncubator("id_0003");
+                DateTime time = Main.Instance.Save.GetIncubators()[0].time;
+                Main.Instance.Save.GameData.DailyRewardShownTime = time;
+
+                CultureInfo.CurrentCulture = new CultureInfo("en-US");
+                play = play.Restart();
+                Assert.DoesNotContain("Exception", play.Log);
+                Assert.Equal(time.ToString("s"), Main.Instance.Save.GetIncubators()[0].time.ToString("s"));
+                Assert.Equal(time.ToString("s"), Main.Instance.Save.GameData.DailyRewardShownTime.ToString("s"));
+            }
+            finally
+            {
+                CultureInfo.CurrentCulture = culture;
+            }
         }
     }
 }

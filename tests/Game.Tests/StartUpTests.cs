@@ -102,7 +102,7 @@ namespace Game.Tests
             play.Host.Execute("quit");
             Assert.Equal("false", Saved(play, "game_data_save", "NeedAnimateGears"));
 
-            SetSaved(play.SaveDir, "CloseAppString", "\"" + UnbiasedTime.Instance.Now().AddHours(-5) + "\"");
+            SetSaved(play.SaveDir, "CloseAppString", "\"" + UnbiasedTime.Instance.Now().AddHours(-5).ToString(CultureInfo.InvariantCulture) + "\"");
             play = new Play(play.SaveDir);
             play.Do("focus off", "focus on", "quit");
             Assert.Equal("true", Saved(play, "game_data_save", "NeedAnimateGears"));
