@@ -63,6 +63,7 @@ namespace UltimateFishmaster.UI
 
         private void AddNewIncubator()
         {
+            _addIncubatorButton.gameObject.SetActive(false);
             Main.Instance.Save.CountHatchers++;
             UpdateCountHatchers();
         }

@@ -121,6 +121,7 @@ namespace Game.Tests
             Assert.Contains("Incubate/NoIncubators", shown);
             Assert.False(play.Host.Execute("click IncubateButton"));
             Assert.Contains("Incubate/Count: x1", play.Do("click AddIncubator", "wait 1"));
+            Assert.False(play.Host.Execute("click AddIncubator"));
             Assert.Contains("panels: Results", play.Do("click IncubateButton", "wait 1"));
             Assert.Equal(3, Main.Instance.Save.GetIncubators().Count);
 
