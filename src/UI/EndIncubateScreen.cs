@@ -76,9 +76,11 @@ namespace UltimateFishmaster.UI
             {
                 _fishUnlocked.gameObject.SetActive(false);
                 _unlockedLabel.text = string.Empty;
+                _unlockedFishNameLabel.text = string.Empty;
             }
             else
             {
+                _fishUnlocked.gameObject.SetActive(true);
                 _unlockedFishNameLabel.text = localization.Get("Fish_" + unlockedFishId);
                 _unlockedLabel.text = localization.Get("UnlockedFishMessage");
                 SetSkin(GameBalance.Instance.GetFishTable().Get(unlockedFishId), _fishUnlocked);

@@ -171,6 +171,26 @@ namespace Game.Tests
         }
 
         [Fact]
+        public void EachHatchShowsWhatItsOwnFishUnlocks()
+        {
+            Play play = AfterSession(s =>
+            {
+                DateTime now = UnbiasedTime.Instance.Now();
+                s.CountHatchers = 3;
+                s.AddIncubator("id_0002");
+                s.AddIncubator("id_0001");
+                s.AddIncubator("id_0004");
+                s.SetIncubatorTime("id_0002", now.AddHours(-1));
+                s.SetIncubatorTime("id_0004", now.AddSeconds(-540));
+            }, "id_0003");
+            Assert.Contains("HatchedName: Silver Dart", play.Do("wait 2", "click SellAll", "wait 1", "click Results/BackButton", "wait 4"));
+            Assert.Contains("UnlockedFish/Name: Amber Perch", play.Do("click EndIncubate/BackButton", "wait 30"));
+            string shown = play.Do("click EndIncubate/BackButton", "wait 28");
+            Assert.Contains("HatchedName: Sand Bream", shown);
+            Assert.DoesNotContain("Amber Perch", shown);
+        }
+
+        [Fact]
         public void FishPanelListsEverySpeciesUnderItsLake()
         {
             Play play = new Play();
