@@ -229,6 +229,7 @@ namespace UltimateFishmaster.UI
                         // The hatched id is removed only after the loop, so this incubator is
                         // still among those checked.
                         Save.AddHatchedFish(_id);
+                        _isReady = false;
                         SetEmpty();
                         
                         var nowTime = UnbiasedTime.Instance.Now();
