@@ -123,7 +123,7 @@ namespace UltimateFishmaster.UI
                 if (nextCurrentLocation != null)
                 {
                     int cost = GameBalance.Instance.Shop.GetByType(ShopSettings.Type.location, nextCurrentLocation.id).cost;
-                    if (Main.Instance.Save.GameData.Money > cost)
+                    if (Main.Instance.Save.GameData.Money >= cost)
                     {
                         string msg = Main.Instance.Localization.Get("pay_message");
                         string nameStr = UIService.GetBlueString(Main.Instance.Localization.Get(nextCurrentLocation.name));

@@ -278,7 +278,7 @@ namespace UltimateFishmaster.UI
                 var shopItem = GameBalance.Instance.Shop.GetByType(ShopSettings.Type.rod, stringId);
                 if (shopItem != null)
                 {
-                    if (Main.Instance.Save.GameData.Money > shopItem.cost)
+                    if (Main.Instance.Save.GameData.Money >= shopItem.cost)
                     {
                         var lang = Main.Instance.Localization.Get("pay_message");
                         var name = string.Format("<color=#0087EF>{0}</color>", Main.Instance.Localization.Get(shopItem.descriptionKey));
@@ -320,7 +320,7 @@ namespace UltimateFishmaster.UI
                 var shopItem = GameBalance.Instance.Shop.GetByType(ShopSettings.Type.lure, stringId);
                 if (shopItem != null)
                 {
-                    if (Main.Instance.Save.GameData.Money > shopItem.cost)
+                    if (Main.Instance.Save.GameData.Money >= shopItem.cost)
                     {
                         var lang = Main.Instance.Localization.Get("pay_message");
                         var name = string.Format("<color=#0087EF>{0}</color>", Main.Instance.Localization.Get(shopItem.descriptionKey));
@@ -362,7 +362,7 @@ namespace UltimateFishmaster.UI
                 var shopItem = GameBalance.Instance.Shop.GetByType(ShopSettings.Type.head, stringId);
                 if (shopItem != null)
                 {
-                    if (Main.Instance.Save.GameData.Money > shopItem.cost)
+                    if (Main.Instance.Save.GameData.Money >= shopItem.cost)
                     {
                         var lang = Main.Instance.Localization.Get("pay_message");
                         var name = string.Format("<color=#0087EF>{0}</color>", Main.Instance.Localization.Get(shopItem.descriptionKey));
