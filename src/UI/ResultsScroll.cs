@@ -342,7 +342,7 @@ namespace UltimateFishmaster.UI
 
             float addScale = scaleDiv * nowWeight;
 
-            float targetScale = fishSettings.maxScale - addScale;
+            float targetScale = fishSettings.minScale + addScale;
 
             float s = Mathf.Clamp(targetScale * _startScale, _startScale / 2f, _startScale * 1.5f);
             return new Vector3(s, s, 1);
