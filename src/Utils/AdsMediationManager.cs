@@ -232,6 +232,7 @@ namespace UltimateFishmaster.Utils
 		//Invoked when the interstitial ad failed to show.
 		private void InterstitialAdShowFailedEvent(IronSourceError error)
 		{
+            IsInterstitionalShow = false;
 		}
 
 		//Invoked when end user clicked on the interstitial ad
