@@ -63,7 +63,7 @@ namespace UltimateFishmaster.UI
         {
             // Coroutines cannot run on an inactive object; OnEnable calls this again once it is
             // active.
-            if (gameObject.activeSelf == false)
+            if (gameObject.activeInHierarchy == false)
             {
                 return;
             }
@@ -85,7 +85,7 @@ namespace UltimateFishmaster.UI
             float top = -_safeArea.offsetMax.y;
 
             r.offsetMin = new Vector2(-left, -bottom);
-            r.offsetMax = new Vector2(-right, -top);
+            r.offsetMax = new Vector2(right, top);
 
             // Example: a safe area with anchors 0.05 to 0.95 gives -0.06 to 1.06, so each edge
             // overshoots by an extra 1% of the parent height.
