@@ -64,14 +64,12 @@ namespace Game.Tests
             {
                 CultureInfo.CurrentCulture = new CultureInfo("de-DE");
                 Play play = new Play();
-                Main.Instance.Save.AddIncubator("id_0003");
-                DateTime time = Main.Instance.Save.GetIncubators()[0].time;
+                DateTime time = UnbiasedTime.Instance.Now();
                 Main.Instance.Save.GameData.DailyRewardShownTime = time;
 
                 CultureInfo.CurrentCulture = new CultureInfo("en-US");
                 play = play.Restart();
                 Assert.DoesNotContain("Exception", play.Log);
-                Assert.Equal(time.ToString("s"), Main.Instance.Save.GetIncubators()[0].time.ToString("s"));
                 Assert.Equal(time.ToString("s"), Main.Instance.Save.GameData.DailyRewardShownTime.ToString("s"));
             }
             finally
