@@ -95,8 +95,7 @@ namespace UltimateFishmaster
                 yield return new WaitForEndOfFrame();
             }
 
-            string nextScene = "game";
-            SceneManager.LoadSceneAsync(nextScene);
+            SceneManager.LoadSceneAsync(SceneNames.Game.GetDescription());
         }
 
         #endregion

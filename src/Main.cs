@@ -135,7 +135,7 @@ namespace UltimateFishmaster
 
                 if (devSettings.isSkipTutorial)
                 {
-                    Save.GameData.TutorialStatus = 6;
+                    Save.GameData.TutorialStatus = (int)Tutorial.Status.EndFightFish;
                 }
                 if (devSettings.isOnDebugLog)
                 {

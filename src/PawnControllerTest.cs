@@ -233,7 +233,7 @@ namespace UltimateFishmaster
             ActiveLure.Drag(true);
             if (IsFastDecrease())
             {
-                if (_rope.Length < 6 && _rope.Length > 2)
+                if (_rope.Length < 6 && _rope.Length > MinRopeLength)
                 {
                     _rope.FastDecrease();
                     ActiveLure.Rigidbody.velocity = new Vector2(0.05f, -0.05f);

@@ -57,12 +57,12 @@ namespace UltimateFishmaster
 			{
 				base.UpdatePosition();
 
-				var temperatureHalfScreenHeight = GetHalfScreenHeight();
-				var playingHeight = _defaultPositionY - (temperatureHalfScreenHeight - _defaultHalfScreenHeight);
-				var lowerHeight = Main.Instance.ActiveLocation.WaterDepth + temperatureHalfScreenHeight;
+				var currentHalfScreenHeight = GetHalfScreenHeight();
+				var playingHeight = _defaultPositionY - (currentHalfScreenHeight - _defaultHalfScreenHeight);
+				var lowerHeight = Main.Instance.ActiveLocation.WaterDepth + currentHalfScreenHeight;
 
 				var yPosition = Mathf.Clamp(
-					Mathf.Lerp(targetCamera.transform.position.y, ActiveLure.Position.y, Time.deltaTime * 5),
+					Mathf.Lerp(targetCamera.transform.position.y, ActiveLure.Position.y, Time.deltaTime * Speed),
 					lowerHeight, playingHeight);
 
 				transform.position = new Vector3(cameraPosition.x, yPosition, startCameraPosition.z);
@@ -73,19 +73,19 @@ namespace UltimateFishmaster
 				var ortoInWidth = width / _ortoWidth;
 				var decision = Mathf.Max(ortoInWidth, ortoInHeight);
 				targetCamera.orthographicSize = Mathf.Lerp(targetCamera.orthographicSize
-					, Mathf.Clamp(decision, DefaultOrtoSize, 15.36f), Time.deltaTime * 5 / 4);
+					, Mathf.Clamp(decision, DefaultOrtoSize, 15.36f), Time.deltaTime * Speed / 4);
 				targetCamera.transform.position = Vector3.Lerp(targetCamera.transform.position, new Vector3(
 					startCameraPosition.x - (GetHalfScreenWidth() - _defaultHalfScreenWidth),
 					_defaultPositionY - (GetHalfScreenHeight() - _defaultHalfScreenHeight),
-					targetCamera.transform.position.z), Time.deltaTime * 5 / 3);
+					targetCamera.transform.position.z), Time.deltaTime * Speed / 3);
 			}
 		}
 
 		private void SimpleMove()
 		{
-			float temperatureHalfScreenHeight = GetHalfScreenHeight();
-			float playingHeight = _defaultPositionY - (temperatureHalfScreenHeight - _defaultHalfScreenHeight);
-			float lowerHeight = Main.Instance.ActiveLocation.WaterDepth + temperatureHalfScreenHeight;
+			float currentHalfScreenHeight = GetHalfScreenHeight();
+			float playingHeight = _defaultPositionY - (currentHalfScreenHeight - _defaultHalfScreenHeight);
+			float lowerHeight = Main.Instance.ActiveLocation.WaterDepth + currentHalfScreenHeight;
 			float cameraClampRight = GetHalfLengthOfCameraPathway() - CastingOffset;
 			float cameraClampLeft = -cameraClampRight;
 

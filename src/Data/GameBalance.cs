@@ -38,7 +38,7 @@ namespace UltimateFishmaster.Data
                 {
                     // The global table is read with an empty id. Once set, this value is kept, so
                     // reading it before loading finishes keeps the defaults.
-                    _global = GetTable("global").Get(string.Empty) as GameSettings;
+                    _global = GetTable(FishmasterSheetsDocument.TableGlobalName).Get(string.Empty) as GameSettings;
                 }
                 if (_global == null)
                 {
@@ -57,7 +57,7 @@ namespace UltimateFishmaster.Data
                     var devId = GlobalData.devId;
                     // The dev row is picked by GlobalData.devId. As with GlobalData, defaults
                     // stored here before loading are never replaced.
-                    _devSettings = GetTable("dev").Get(devId) as DevSettings;
+                    _devSettings = GetTable(FishmasterSheetsDocument.TableDevName).Get(devId) as DevSettings;
                 }
                 if (_devSettings == null)
                 {
@@ -74,7 +74,7 @@ namespace UltimateFishmaster.Data
                 // A null result is not cached, so the lookup is retried on the next read.
                 if (_shopTable == null)
                 {
-                    _shopTable = GetTable("shop") as ShopTable;
+                    _shopTable = GetTable(FishmasterSheetsDocument.TableShopName) as ShopTable;
                 }
                 return _shopTable;
             }
@@ -100,7 +100,7 @@ namespace UltimateFishmaster.Data
             // on every call.
             if (_fishTable == null)
             {
-                _fishTable = GetTable("fishes") as FishTable;
+                _fishTable = GetTable(FishmasterSheetsDocument.TableFishesName) as FishTable;
             }
 
             return _fishTable?.Get(id);
@@ -108,13 +108,13 @@ namespace UltimateFishmaster.Data
 
         public FishingRodSettings GetRod(string id)
         {
-            var table = GetTable("rods") as FishingRodTable;
+            var table = GetTable(FishmasterSheetsDocument.TableFishingRodsName) as FishingRodTable;
             return table?.Get(id);
         }
 
         public LureSettings GetLure(string id)
         {
-            var table = GetTable("lures") as LureTable;
+            var table = GetTable(FishmasterSheetsDocument.TableLuresName) as LureTable;
             return table?.Get(id);
         }
 
@@ -126,7 +126,7 @@ namespace UltimateFishmaster.Data
 
         public int GetLevelByExperience(int exp)
         {
-            var experienceTable = GetTable("experience") as ExperienceTable;
+            var experienceTable = GetTable(FishmasterSheetsDocument.TableExperienceName) as ExperienceTable;
             int result = 1;
             if (experienceTable != null)
             {
@@ -140,7 +140,7 @@ namespace UltimateFishmaster.Data
 
         public LocalizeTable GetLocales()
         {
-            return GetTable("localize") as LocalizeTable;
+            return GetTable(FishmasterSheetsDocument.TableLocalizeName) as LocalizeTable;
         }
 
         public List<FishSettings> GetFishListByAreaType(SpawnArea.AreaType type, SpawnArea.DistanceType distance, int locationNumber = 0)
@@ -148,7 +148,7 @@ namespace UltimateFishmaster.Data
             var result = new List<FishSettings>();
             if (_fishTable == null)
             {
-                _fishTable = GetTable("fishes") as FishTable;
+                _fishTable = GetTable(FishmasterSheetsDocument.TableFishesName) as FishTable;
             }
             if (_fishTable != null)
             {
@@ -164,12 +164,12 @@ namespace UltimateFishmaster.Data
 
         public FishTable GetFishTable()
         {
-            return GetTable("fishes") as FishTable;
+            return GetTable(FishmasterSheetsDocument.TableFishesName) as FishTable;
         }
 
         public LocationTable GetLocationsTable()
         {
-            return GetTable("locations") as LocationTable;
+            return GetTable(FishmasterSheetsDocument.TableLocationsName) as LocationTable;
         }
 
         private IBalanceTable<TableEntity> GetTable(string tableName)

@@ -76,8 +76,7 @@ namespace UltimateFishmaster.UI
                 GameSave.YourLastCountResult = 0;
                 GameSave.IsNewRecord = false;
                 GameSave.ResultData.Clear();
-                string scene = EnumExtension.GetDescription(SceneNames.Game);
-                SceneManager.LoadScene(scene);
+                SceneManager.LoadScene(SceneNames.Game.GetDescription());
             }
         }
 

@@ -88,7 +88,7 @@ namespace UltimateFishmaster.UI
 
             Save.AddHatchedFish(fishId);
             Save.RemoveIncubator(fishId);
-            if (Save.CountHatchers > 2)
+            if (Save.CountHatchers > GameSave.CountFreeHatchers)
             {
                 Save.CountHatchers--;
                 Save.SaveAll();

@@ -279,8 +279,7 @@ namespace UltimateFishmaster.UI
             _gameCamera.SetLastFocus();
             if (_isNeedReload)
             {
-                string reloadScene = SceneNames.Game.GetDescription();
-                SceneManager.LoadScene(reloadScene);
+                SceneManager.LoadScene(SceneNames.Game.GetDescription());
             }
             else
             {
@@ -536,8 +535,8 @@ namespace UltimateFishmaster.UI
 
             if(Timer.GetTime() <= 1.5f && !_isBonusTimeUsed && Main.Instance.Save.GameData.CountSessions > 0 && !Main.Instance.ActiveLure.IsEmpty)
             {
-                bool isCatchedFish = !Main.Instance.Save.GameData.IsCatchedFish(Main.Instance.ActiveLure.Fish.Data.Settings.id);
-                if (Main.Instance.ActiveLure.Fish.Data.Weight > 4f || isCatchedFish)
+                bool isNewFish = !Main.Instance.Save.GameData.IsCatchedFish(Main.Instance.ActiveLure.Fish.Data.Settings.id);
+                if (Main.Instance.ActiveLure.Fish.Data.Weight > GameBonus.BonusFishMinWeight || isNewFish)
                 {
                     _isBonusTimeUsed = true;
                     Menu.ShowBonusTimePanel();

@@ -94,7 +94,7 @@ namespace UltimateFishmaster.UI
             _sellAllButton.gameObject.SetActive(false);
             UpdateSellDoubleBonusButton(false);
 
-            int money = _scroll.Money * (_isSellDoubleRewardSuccess ? 2 : 1);
+            int money = _scroll.Money * (_isSellDoubleRewardSuccess ? GameBonus.AdResultBonus : 1);
             var objects = _scroll.GetObjects(fish => !fish.IsUnknown);
             int count = Mathf.Clamp(money, 1, 50);
             for (int i = 0; i < count; i++)
@@ -133,12 +133,12 @@ namespace UltimateFishmaster.UI
         {
             if (Main.Instance.Save.GameData.IsAdBonus)
             {
-                money *= 2;
+                money *= GameBonus.AdBonus;
             }
 
             if (_isSellDoubleRewardSuccess)
             {
-                money *= 2;
+                money *= GameBonus.AdResultBonus;
             }
 
             yield return new WaitForSeconds(time);
@@ -241,11 +241,11 @@ namespace UltimateFishmaster.UI
         private void UpdateSellAllNumLabels()
         {
             int money = _scroll.Money;
-            money *= Main.Instance.Save.GameData.IsAdBonus ? 2 : 1;
+            money *= Main.Instance.Save.GameData.IsAdBonus ? GameBonus.AdBonus : 1;
 
             _sellAllNumLabel.text = money.ToString();
 
-            money *= 2;
+            money *= GameBonus.AdResultBonus;
 
             _sellAllDoubleNumLabel.text = money.ToString();
         }

@@ -154,15 +154,15 @@ namespace UltimateFishmaster.UI
             string bonusString = string.Empty;
             if (Main.Instance.Save.GameData.IsWeekBonus)
             {
-                bonusString = string.Format(Main.Instance.Localization.Get("money_daily_bonus_message"), 20);
+                bonusString = string.Format(Main.Instance.Localization.Get("money_daily_bonus_message"), GameBonus.OneWeekBonusFishCost);
             }
             else if (Main.Instance.Save.GameData.IsDayBonus)
             {
-                bonusString = string.Format(Main.Instance.Localization.Get("money_daily_bonus_message"), 5);
+                bonusString = string.Format(Main.Instance.Localization.Get("money_daily_bonus_message"), GameBonus.OneDayBonusFishCost);
             }
             else if (Main.Instance.Save.GameData.IsAdBonus)
             {
-                bonusString = string.Format(Main.Instance.Localization.Get("money_bonus_message"), 2);
+                bonusString = string.Format(Main.Instance.Localization.Get("money_bonus_message"), GameBonus.AdBonus);
             }
             else
             {
@@ -282,14 +282,14 @@ namespace UltimateFishmaster.UI
                 Main.Instance.Save.GameData.OneWeekBonus = UnbiasedTime.Instance.Now();
                 Main.Instance.Save.GameData.OneDayBonus = UnbiasedTime.Instance.Now();
 
-                money *= 20;
+                money *= GameBonus.OneWeekBonusFishCost;
 
                 HideDailyBonusMessage();
             }
             else if (Main.Instance.Save.GameData.IsDayBonus)
             {
                 Main.Instance.Save.GameData.OneDayBonus = UnbiasedTime.Instance.Now();
-                money *= 5;
+                money *= GameBonus.OneDayBonusFishCost;
 
                 HideDailyBonusMessage();
             }
@@ -323,7 +323,7 @@ namespace UltimateFishmaster.UI
             }
             else
             {
-                _resultScreen.BonusMoney.text = string.Format(Main.Instance.Localization.Get("money_bonus_message"), 2);
+                _resultScreen.BonusMoney.text = string.Format(Main.Instance.Localization.Get("money_bonus_message"), GameBonus.AdBonus);
             }
         }
 
