@@ -39,7 +39,7 @@ namespace UltimateFishmaster
 
         private float _dt;
 
-        private float _currentTime;
+        private float _stayTime;
 
         private float _distance;
 
@@ -86,7 +86,7 @@ namespace UltimateFishmaster
         private void WaitingOverWaterState()
         {
             transform.position = new Vector2(_endPosition.x, _endPosition.y + GetPingPongOffset(PingPongOffset));
-            if (_dt >= _currentTime)
+            if (_dt >= _stayTime)
             {
                 NextPoint();
             }
@@ -95,7 +95,7 @@ namespace UltimateFishmaster
         private void NextPoint()
         {
             _dt = 0f;
-            _currentTime = Random.Range(MinStayTime, MaxStayTime);
+            _stayTime = Random.Range(MinStayTime, MaxStayTime);
             _startPosition = transform.position;
             _endPosition = GetRandomPosition();
             _distance = Vector2.Distance(_startPosition, _endPosition);

@@ -101,11 +101,11 @@ namespace UltimateFishmaster
 	        Texture2D tailMainTex = _skinData.Tail.GetTextureByIndex(fishSettings.tailType - 1);
 	        _tailRenderer.material = CreateDetailMaterial(tailMainTex, detailsColor);
 
-	        Texture2D finSideMainTex = _skinData.SideFinLeft.GetTextureByIndex(fishSettings.finSideType - 1);
-	        _finSideLeftRenderer.material = CreateDetailMaterial(finSideMainTex, detailsColor);
+	        Texture2D finSideLeftMainTex = _skinData.SideFinLeft.GetTextureByIndex(fishSettings.finSideType - 1);
+	        _finSideLeftRenderer.material = CreateDetailMaterial(finSideLeftMainTex, detailsColor);
 
-	        Texture2D finSideMainTex2 = _skinData.SideFinRight.GetTextureByIndex(fishSettings.finSideType - 1);
-	        _finSideRightRenderer.material = CreateDetailMaterial(finSideMainTex2, detailsColor);
+	        Texture2D finSideRightMainTex = _skinData.SideFinRight.GetTextureByIndex(fishSettings.finSideType - 1);
+	        _finSideRightRenderer.material = CreateDetailMaterial(finSideRightMainTex, detailsColor);
 	        
 	        Texture2D finUpMainTex = _skinData.UpFin.GetTextureByIndex(fishSettings.finUpType - 1);
 	        _finUpRenderer.material = CreateDetailMaterial(finUpMainTex, detailsColor);

@@ -123,7 +123,7 @@ namespace UltimateFishmaster
             });
             
 
-            SequenceUnit gameServicesUnits = new SequenceUnit(() =>
+            SequenceUnit gameServicesUnit = new SequenceUnit(() =>
             {
                 Debug.Log("<color=purple>gameServices unit start</color>");
                 GameServicesEM.Instance.InitializeManaged();
@@ -136,14 +136,14 @@ namespace UltimateFishmaster
                 _logoScene.ReadyToPlay();
             });
 
-            ParallelSequenceUnit telbetorAndMediationUnit = new ParallelSequenceUnit();
-            telbetorAndMediationUnit.AddUnit(gameServicesUnits);
-            telbetorAndMediationUnit.AddUnit(adsMediationUnit);
+            ParallelSequenceUnit gameServicesAndMediationUnit = new ParallelSequenceUnit();
+            gameServicesAndMediationUnit.AddUnit(gameServicesUnit);
+            gameServicesAndMediationUnit.AddUnit(adsMediationUnit);
 
 
             _sequencer.AddUnit(dataAndInstacesUnit, false);
             _sequencer.AddUnit(telbetorUnit, false);
-            _sequencer.AddUnit(telbetorAndMediationUnit, false);
+            _sequencer.AddUnit(gameServicesAndMediationUnit, false);
             _sequencer.StartSequence();
         }
 

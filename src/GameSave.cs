@@ -289,9 +289,9 @@ namespace UltimateFishmaster
 			string str = GameData.IncubatorsSave;
 			if (!string.IsNullOrEmpty(str))
 			{
-				List<string> value = str.Split(sp).ToList();
+				List<string> lines = str.Split(sp).ToList();
 				_incubatorsData = new List<IncubatorData>();
-				foreach (string line in value)
+				foreach (string line in lines)
 				{
 					if (!string.IsNullOrEmpty(line))
 					{

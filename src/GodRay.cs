@@ -23,13 +23,13 @@ namespace UltimateFishmaster
             StartCoroutine(Raycast(false));
         }
 
-        private IEnumerator Raycast(bool flag)
+        private IEnumerator Raycast(bool isActive)
         {
-            _fadeGroup.SetActive(flag, false);
+            _fadeGroup.SetActive(isActive, false);
             yield return new WaitForSeconds(_fadeGroup.FadeTime);
             // Each step starts the next as a new coroutine; StopAllCoroutines in SetActive(false)
             // ends the chain.
-            StartCoroutine(Raycast(!flag));
+            StartCoroutine(Raycast(!isActive));
         }
 
         public void SetActive(bool isActive)

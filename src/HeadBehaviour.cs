@@ -19,7 +19,7 @@ namespace UltimateFishmaster
         public void Refresh()
         {
             var id = Main.Instance.Save.GameData.ActiveHead;
-            var item = _heads.Find( obj => obj.Id == id );
+            var item = _heads.Find( head => head.Id == id );
             if ( item != null )
             {
                 _spriteRenderer.sprite = item.Sprite;

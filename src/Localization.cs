@@ -81,12 +81,12 @@ namespace UltimateFishmaster
             if (!_isInitialized && _currentLangIndex < 0)
                 return string.Empty;
 
-            string[] text; _dictionary.TryGetValue(key, out text);
+            string[] values; _dictionary.TryGetValue(key, out values);
             // A missing key, or a row with fewer values than the current index, gives an empty
             // string rather than an exception.
-            if (text != null && text.Length > _currentLangIndex)
+            if (values != null && values.Length > _currentLangIndex)
             {
-                return text[_currentLangIndex];
+                return values[_currentLangIndex];
             }
 
             return string.Empty;

@@ -24,8 +24,8 @@ namespace UltimateFishmaster
 				return;
 
 			var delta = new Vector3(_locationLength / 2 - _gameCamera.HalfScreenLength, 0, 0);
-			var size = Vector2.Lerp(_startPosition, _gameCamera.transform.position - delta, _speed);
-			transform.position = new Vector2(size.x, _startPosition.y);
+			var position = Vector2.Lerp(_startPosition, _gameCamera.transform.position - delta, _speed);
+			transform.position = new Vector2(position.x, _startPosition.y);
 		}
 	}
 }

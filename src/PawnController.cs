@@ -465,17 +465,17 @@ namespace UltimateFishmaster
 
         private float GetHandSpeed()
         {
-            float dw = 0;
+            float speedModifier = 0;
             if (ActiveLure != null)
             {
                 bool isEmpty = ActiveLure.IsEmpty;
                 float speedModifyForEmptyLure = -25;
                 float weight = ActiveLure.Fish == null ? 0 : ActiveLure.Fish.Data.Weight;
                 float sppedModifyForLure = 30 - (Mathf.Clamp(weight, 4, 9) * 6);
-                dw = isEmpty ? speedModifyForEmptyLure : sppedModifyForLure;
+                speedModifier = isEmpty ? speedModifyForEmptyLure : sppedModifyForLure;
             }
 
-            return Mathf.Clamp(_character.FishingRod.RodSettings.FreeSpeed + dw, 50, 90);
+            return Mathf.Clamp(_character.FishingRod.RodSettings.FreeSpeed + speedModifier, 50, 90);
         }
     }
 }

@@ -18,7 +18,7 @@ namespace UltimateFishmaster
         private bool _isUpdateShading;
         private bool _isInitialized;
 
-        private float _deltaTime;
+        private float _blendProgress;
         private float _speedShading;
 
         private Color _shadingColor;
@@ -74,10 +74,10 @@ namespace UltimateFishmaster
             _startColor = startColor;
             _shadingColor = shadingColor;
 
-            // _deltaTime is blend progress from 0 to 1, rising by 1/workTime per second. Example:
+            // _blendProgress runs from 0 to 1, rising by 1/workTime per second. Example:
             // currentTime 30 and workTime 60 start at 0.5 and reach 1 after 30 seconds.
             _speedShading = 1 / workTime;
-            _deltaTime = currentTime / workTime;
+            _blendProgress = currentTime / workTime;
         }
 
         public void Update()
@@ -92,17 +92,17 @@ namespace UltimateFishmaster
 
         private void UpdateColor()
         {
-            _deltaTime += Time.deltaTime * _speedShading;
+            _blendProgress += Time.deltaTime * _speedShading;
             _time += Time.deltaTime;
 
             if (_time >= TimeStep)
             {
                 _time = 0;
-                LerpSetColor(_startColor, _shadingColor, _deltaTime, TimeStep);
+                LerpSetColor(_startColor, _shadingColor, _blendProgress, TimeStep);
             }
 
             // Blending stops once progress reaches 1.
-            if (_deltaTime >= 1.0f)
+            if (_blendProgress >= 1.0f)
             {
                 _isUpdateShading = false;
             }
@@ -181,11 +181,11 @@ namespace UltimateFishmaster
 
         private void SetColorToColorObjects(Color color, float dt)
         {
-            foreach (var obj in _colorObjects)
+            foreach (var colorObject in _colorObjects)
             {
-                if (obj != null)
+                if (colorObject != null)
                 {
-                    obj.SetColor(color);
+                    colorObject.SetColor(color);
                 }
             }
         }

@@ -280,27 +280,27 @@ namespace UltimateFishmaster.UI
 
             int hours = Mathf.Clamp((int)t.TotalHours, 0, 5);
             List<string> list = Main.Instance.Save.GameData.GetCatchedFishList();
-            int value = 0;
+            int bonusCoins = 0;
 
             for (int i = 0; i < list.Count; i++)
             {
                 FishSettings settins = GameBalance.Instance.GetFish(list[i]);
                 if (settins != null)
                 {
-                    value += (settins.avaliableAfterLake + 1) * hours;
+                    bonusCoins += (settins.avaliableAfterLake + 1) * hours;
                 }
             }
 
-            Main.Instance.Save.GameData.CountBonusCoins = value;
+            Main.Instance.Save.GameData.CountBonusCoins = bonusCoins;
 
-            if(value == 0)
+            if(bonusCoins == 0)
             {
                 _coinsCount.Container.gameObject.SetActive(false);
             }
             else
             {
                 _coinsCount.Container.gameObject.SetActive(true);
-                _coinsCount.Label.text = value.ToString();
+                _coinsCount.Label.text = bonusCoins.ToString();
             }
         }
 

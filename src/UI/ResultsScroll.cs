@@ -53,7 +53,7 @@ namespace UltimateFishmaster.UI
 
         public void SetSkins(List<FishData> fishes, MainMenu mainMenu, ResultPanel resultPanel)
         {
-            List<string> ads = new List<string>();
+            List<string> offeredIds = new List<string>();
             _comboBonus.Clear();
             _fishWithBonus.Clear();
             _sellButtons.Clear();
@@ -88,13 +88,13 @@ namespace UltimateFishmaster.UI
 
                 if
                 (
-                    !ads.Contains(fishId)                                                   &&
+                    !offeredIds.Contains(fishId)                                                   &&
                     !hatchList.Contains(fishId)                                             &&
                     !incList.Exists(item => item.id == fishId)                              &&
                     fishTable.IsAvaliableHatch(fishId)
                 )
                 {
-                    ads.Add(fishId);
+                    offeredIds.Add(fishId);
                     fishButton.SetActiveButton(true);
 
                     fishButton.OnPressEventHandler.Clear();

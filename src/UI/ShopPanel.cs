@@ -225,7 +225,7 @@ namespace UltimateFishmaster.UI
             }
 
 
-            var activeHeads1 = Main.Instance.Save.GameData.GetAvaliableHeads();
+            var ownedHeads = Main.Instance.Save.GameData.GetAvaliableHeads();
             ShopButtonBase shopItemInstance = null;
             for (int i = 0; i < _headButtons.Length; i++)
             {
@@ -238,7 +238,7 @@ namespace UltimateFishmaster.UI
             }
             if (shopItemInstance != null)
             {
-                if (!activeHeads1.Contains("id_0016"))
+                if (!ownedHeads.Contains("id_0016"))
                 {
                     shopItemInstance.gameObject.SetActive(false);
                 }
