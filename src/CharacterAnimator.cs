@@ -81,9 +81,8 @@ namespace UltimateFishmaster
 
             float pingPongAngle = _character.Controller.IsReeling ? GetPingPongAngle() : 0;
             
-            float angleOffset = RightHandAngleOffset;
             float angle = _rightHand.transform.eulerAngles.z;
-            float angleSum = angle - angleOffset + pingPongAngle;
+            float angleSum = angle - RightHandAngleOffset + pingPongAngle;
             if ( _leftHand != null )
             {
                 _leftHand.transform.eulerAngles = new Vector3( 0, 0, angleSum );

@@ -201,9 +201,7 @@ namespace UltimateFishmaster
 
         private void CheckRotationClamps()
         {
-            float angle = ClampAngle;
-
-            float rotation = Mathf.Clamp(FishBehaviour.Rigidbody.rotation, -angle, angle);
+            float rotation = Mathf.Clamp(FishBehaviour.Rigidbody.rotation, -ClampAngle, ClampAngle);
             if (FishBehaviour.Rigidbody.rotation != rotation)
             {
                 FishBehaviour.Rigidbody.rotation = rotation;

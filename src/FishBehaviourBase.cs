@@ -192,8 +192,8 @@ namespace UltimateFishmaster
 
 		void SetGlow()
 		{
-			bool _active = Main.Instance.Save.GameData.IsCatchedFish(_data.Settings.id)? false : true;
-			_glow.gameObject.SetActive(_active);
+			bool isActive = !Main.Instance.Save.GameData.IsCatchedFish(_data.Settings.id);
+			_glow.gameObject.SetActive(isActive);
 		}
         
         public void SetPrefabWeight(float weight)
@@ -294,9 +294,9 @@ namespace UltimateFishmaster
 			UpdateAngryState(false);
 		}
 
-		private void OnTriggerExit2D(Collider2D obj)
+		private void OnTriggerExit2D(Collider2D collision)
 		{
-			if (obj.GetComponent<MainScreenTrigger>())
+			if (collision.GetComponent<MainScreenTrigger>())
 			{
 				_isOnMainScreen = false;
 			}

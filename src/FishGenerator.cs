@@ -162,7 +162,7 @@ namespace UltimateFishmaster
 
         private void GenerateFish(SpawnArea spawnArea, string id)
         {
-            GameObject fishGameObject = (GameObject)Object.Instantiate(_fishPrefabObject);
+            GameObject fishGameObject = Object.Instantiate(_fishPrefabObject);
             if (fishGameObject != null)
             {
                 if (_container != null)
@@ -206,7 +206,7 @@ namespace UltimateFishmaster
         {
             float weigth = Random.Range(settings.minWeight, settings.maxWeight);
             float speed = Random.Range(settings.minSpeed, settings.maxSpeed);
-            FishData data = new FishData
+            return new FishData
             {
                 Settings = settings,
                 Weight = weigth,
@@ -214,14 +214,13 @@ namespace UltimateFishmaster
                 Cost = settings.cost,
                 Experience = settings.experience
             };
-            return data;
         }
 
-        private Vector3 GetScale(float minWeight, float maxWeight, float minScale, float maxScale, float weight)
+        private Vector3 GetScale(float maxWeight, float minWeight, float minScale, float maxScale, float weight)
         {
-            float percentSumma = (maxWeight - minWeight) / 100;
+            float percentSumma = (minWeight - maxWeight) / 100;
             float scalePercentSumma = (maxScale - minScale) / 100;
-            float percentForDisplay = (weight - minWeight) / percentSumma;
+            float percentForDisplay = (weight - maxWeight) / percentSumma;
             float scaleValueForDisplay = scalePercentSumma * percentForDisplay;
             float value = maxScale - scaleValueForDisplay;
             return new Vector3(value, value, 1);

@@ -32,11 +32,9 @@ namespace UltimateFishmaster
 
         private Vector2 GetNewPosition()
         {
-            var bonusSpeed = FishBehaviour.Data.Speed;
+            var speed = FishBehaviour.Data.Speed;
             var currentPosition = FishBehaviour.transform.position;
-            var resultPosition = currentPosition + new Vector3(Direction * bonusSpeed * Time.deltaTime, 0, 0);
-
-            return resultPosition;
+            return currentPosition + new Vector3(Direction * speed * Time.deltaTime, 0, 0);
         }
     }
 }

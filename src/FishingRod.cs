@@ -13,10 +13,10 @@ namespace UltimateFishmaster
         /// Hard state drives every flexible joint with strong motors; flexible state uses weak ones
         /// so the tip can bend under a catch.
         /// </summary>
-        private const float HardMaxMotorTorque = 200f * 1f;
+        private const float HardMaxMotorTorque = 200f;
         private const float HardMotorSpeed = 50f;
         private const float FlexibleMaxMotorTorque = 1f;
-        private const float FlexibleMotorSpeed = 4 * 1f;
+        private const float FlexibleMotorSpeed = 4f;
         /// <summary>
         /// Caps the weight passed to UpdateWeight and sets the scale in InitializeLength.
         /// </summary>
@@ -182,9 +182,9 @@ namespace UltimateFishmaster
             // part onto the first. Current positions are scaled, so a second call compounds.
             float lengthTo1 = MaxWeight/ length;
             for (int i = 1; i < _flexibleParts.Length; i++) {
-                Vector3 normalize = _flexibleParts [i].localPosition - _flexibleParts [0].localPosition;
-                normalize /= lengthTo1;
-                _flexibleParts [i].localPosition = _flexibleParts [0].localPosition + normalize;
+                Vector3 offset = _flexibleParts [i].localPosition - _flexibleParts [0].localPosition;
+                offset /= lengthTo1;
+                _flexibleParts [i].localPosition = _flexibleParts [0].localPosition + offset;
             }
         }
 
@@ -323,9 +323,8 @@ namespace UltimateFishmaster
         /// </summary>
         public float Angle ()
         {
-            float result = 0f;
             Vector2 difference = (_tip.position - _rigidbody2D.transform.position).normalized;
-            result = Mathf.Atan2 (difference.y, difference.x) * Mathf.Rad2Deg;
+            float result = Mathf.Atan2 (difference.y, difference.x) * Mathf.Rad2Deg;
             if (result < 0) {
                 result = 360f + result;
             }
@@ -335,13 +334,11 @@ namespace UltimateFishmaster
 
         public bool IsStretchedRope ()
         {
-            bool result = false;			
 			// Rope length is segment count times segment length; less than 0.4 units of slack
 			// counts as stretched, including when the lure is farther away than the rope reaches.
 			float ropeLength = _rope.Length * _rope.Settings.SegmentLength;
             float difBetweenRopeAndLure = Vector2.Distance(Tip.position, ActiveLure.Position);
-            result = ropeLength - difBetweenRopeAndLure < 0.4f;
-            return result;
+            return ropeLength - difBetweenRopeAndLure < 0.4f;
         }
 
         public void Draw ()

@@ -208,8 +208,7 @@ namespace UltimateFishmaster
 
         private float GetSpeed()
         {
-            var speed = FishBehaviour.Data.Speed * FishBehaviour.Data.Settings.followSpeedRatio * Mathf.Clamp(_time, 1.0f, FollowTime);
-            return speed;
+            return FishBehaviour.Data.Speed * FishBehaviour.Data.Settings.followSpeedRatio * Mathf.Clamp(_time, 1.0f, FollowTime);
         }
 
         private void OnConnectToHook()

@@ -66,8 +66,7 @@ namespace UltimateFishmaster
         }
         private void LateInitialize()
         {
-            DayTimer timer = Main.Instance.DayTimer;
-            _screenEffects.Initialize(timer);
+            _screenEffects.Initialize(Main.Instance.DayTimer);
             _screenEffects.Update();
         }
 

@@ -45,14 +45,12 @@ namespace UltimateFishmaster
 				{
 					var delta = curTime - incubators[i].time;
 					var fishSettings = GameBalance.Instance.GetFish(incubators[i].id);
-					var incTime = fishSettings.GetIncubationTime();
-					var incubationTime = incTime - (int)delta.TotalSeconds;
+					var remainingTime = fishSettings.GetIncubationTime() - (int)delta.TotalSeconds;
 					
-					if (incubationTime <= 0 && !Main.Instance.IsGame && Main.Instance.Data.GameGui.Menu.CurrentPanelType != PanelType.Result &&
+					if (remainingTime <= 0 && !Main.Instance.IsGame && Main.Instance.Data.GameGui.Menu.CurrentPanelType != PanelType.Result &&
 					    Main.Instance.Data.GameGui.Menu.CurrentPanelType != PanelType.Incubate && Main.Instance.Data.GameGui.Menu.CurrentPanelType != PanelType.BonusTimePanel)
 					{
-						var gui = Main.Instance.Data.GameGui;
-						gui.Menu.ShowEndIncubateWindow(fishSettings.id);
+						Main.Instance.Data.GameGui.Menu.ShowEndIncubateWindow(fishSettings.id);
 					}
 				}
 			}

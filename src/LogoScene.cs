@@ -59,7 +59,7 @@ namespace UltimateFishmaster
 
         public void RestartAutoTimer()
         {
-            _timeToNextScene = _timeToNextScene = Time.realtimeSinceStartup + TimeToNextScene;
+            _timeToNextScene = Time.realtimeSinceStartup + TimeToNextScene;
         }
 
         public void StopAutoTimer()

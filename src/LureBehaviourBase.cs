@@ -172,8 +172,6 @@ namespace UltimateFishmaster
                 // Lighter while the primary button or touch is held; default mass otherwise.
                 _rigidbody2D.mass = Input.GetMouseButton (0) ? 0.1f : _defaultMass;
             }
-            if (InWater) {
-            }
         }
 
         protected virtual void Initialize ()

@@ -121,10 +121,10 @@ namespace UltimateFishmaster
                     Save.DeleteGameSave();
                 }
                 Save.GameData.Money = devSettings.money;
-                var fishes = GameBalance.Instance.GetFishTable().Count;
+                var fishCount = GameBalance.Instance.GetFishTable().Count;
                 if (devSettings.isUnlockAllFishes)
                 {
-                    for (int i = 0; i <= fishes; i++)
+                    for (int i = 0; i <= fishCount; i++)
                     {
                         Save.AddHatchedFish("id_" + i.ToString("D4"));
                     }
@@ -227,7 +227,7 @@ namespace UltimateFishmaster
             Animator[] animators = FindObjectsOfType<Animator>();
             foreach (var animator in animators)
             {
-                animator.enabled = state == GameState.State.Game == true;
+                animator.enabled = state == GameState.State.Game;
             }
         }
         #endregion

@@ -37,11 +37,6 @@ namespace UltimateFishmaster
         {
             _dayTimer = timer;
             _screenShading.Initialize();
-
-            if (_dayTimer != null)
-            {
-                float defaultTime = _dayTimer.CurrentTime;
-            }
         }
 
         public void Update()

@@ -50,16 +50,16 @@ namespace UltimateFishmaster.Data
 
         public void SaveAvaliables()
         {
-            var list = new List<string>();
-            foreach ( var fish in this.list )
+            var availableIds = new List<string>();
+            foreach ( var fish in list )
             {
                 if ( fish.avalibale )
                 {
-                    list.Add( fish.id );
+                    availableIds.Add( fish.id );
                 }
             }
 
-            Save.SaveAvaliablesFishList( list );
+            Save.SaveAvaliablesFishList( availableIds );
         }
 
         public FishSettings GetByIndex( int index ) { return list[Mathf.Clamp( index, 0, list.Count - 1 )]; }
@@ -78,7 +78,7 @@ namespace UltimateFishmaster.Data
 
         public bool IsAvaliableHatch( string id )
         {
-            return !( list.Find( fish => fish.avaliableAfterUnlock == id ) == null );
+            return list.Find( fish => fish.avaliableAfterUnlock == id ) != null;
         }
     }
 }

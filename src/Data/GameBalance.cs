@@ -152,12 +152,10 @@ namespace UltimateFishmaster.Data
             }
             if (_fishTable != null)
             {
-                var fishes = _fishTable.List;
-                var arr = fishes.ToList();
                 // Enum names are lowercased to match the sheet text. A fish qualifies once
                 // locationNumber is at least avaliableAfterLake, so the default 0 keeps only
                 // values of 0 or less.
-                return arr.FindAll(item => item.area == type.ToString().ToLower() && item.distance == distance.ToString().ToLower() && item.avaliableAfterLake <= locationNumber);
+                return _fishTable.List.ToList().FindAll(item => item.area == type.ToString().ToLower() && item.distance == distance.ToString().ToLower() && item.avaliableAfterLake <= locationNumber);
             }
             return result;
         }

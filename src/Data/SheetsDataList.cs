@@ -7,6 +7,6 @@ namespace UltimateFishmaster.Data
     public class SheetsDataList : ScriptableObject
     {
         [SerializeField]
-        public System.Collections.Generic.List<ScriptableObject> list;
+        public List<ScriptableObject> list;
     }
 }

@@ -95,9 +95,9 @@ namespace UltimateFishmaster.UI
             var count = GameBalance.Instance.GetFishTable().Count;
             for (int i = 0; i <= count; i++)
             {
-                var index = "id_" + i.ToString("D4");
-                Main.Instance.Save.GameData.AddCatchedFish(index);
-                Main.Instance.Save.AddHatchedFish(index);
+                var fishId = "id_" + i.ToString("D4");
+                Main.Instance.Save.GameData.AddCatchedFish(fishId);
+                Main.Instance.Save.AddHatchedFish(fishId);
             }
             Main.Instance.Save.SaveAll();
         }

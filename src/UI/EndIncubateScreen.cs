@@ -94,7 +94,7 @@ namespace UltimateFishmaster.UI
                 Save.SaveAll();
             }
 
-            int count = (Save.GetHatchedList().Count);
+            int count = Save.GetHatchedList().Count;
 
             if (count >= 30 && GameServicesEM.Instance != null)
             {

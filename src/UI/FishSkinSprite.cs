@@ -51,18 +51,18 @@ namespace UltimateFishmaster.UI
             if (_isEnableMask)
             {
                 _bg.material.SetFloat("_MaskSize", _radius);
-                (Body as SpriteRenderer).material.SetFloat("_MaskSize", _radius);
-                (Tail as SpriteRenderer).material.SetFloat("_MaskSize", _radius);
-                (FinSideLeft as SpriteRenderer).material.SetFloat("_MaskSize", _radius);
-                (FinSideRight as SpriteRenderer).material.SetFloat("_MaskSize", _radius);
-                (FinUp as SpriteRenderer).material.SetFloat("_MaskSize", _radius);
+                Body.material.SetFloat("_MaskSize", _radius);
+                Tail.material.SetFloat("_MaskSize", _radius);
+                FinSideLeft.material.SetFloat("_MaskSize", _radius);
+                FinSideRight.material.SetFloat("_MaskSize", _radius);
+                FinUp.material.SetFloat("_MaskSize", _radius);
 
                 _bg.material.SetTexture("_MaskTex", _mask);
-                (Body as SpriteRenderer).material.SetTexture("_MaskTex", _mask);
-                (Tail as SpriteRenderer).material.SetTexture("_MaskTex", _mask);
-                (FinSideLeft as SpriteRenderer).material.SetTexture("_MaskTex", _mask);
-                (FinSideRight as SpriteRenderer).material.SetTexture("_MaskTex", _mask);
-                (FinUp as SpriteRenderer).material.SetTexture("_MaskTex", _mask);
+                Body.material.SetTexture("_MaskTex", _mask);
+                Tail.material.SetTexture("_MaskTex", _mask);
+                FinSideLeft.material.SetTexture("_MaskTex", _mask);
+                FinSideRight.material.SetTexture("_MaskTex", _mask);
+                FinUp.material.SetTexture("_MaskTex", _mask);
 
                 UpdatePositionDetails();
             }

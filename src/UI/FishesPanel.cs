@@ -153,7 +153,6 @@ namespace UltimateFishmaster.UI
             {
                 hatchedFishes = Save.GameData.GetCatchedFishList();
             }
-            var countCells = Mathf.Min(objectsList.Count, fishes.Count);
             var lake = -1;
             for (var i = 0; i < objectsList.Count; i++)
             {

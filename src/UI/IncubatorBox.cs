@@ -106,7 +106,7 @@ namespace UltimateFishmaster.UI
 
             _speedUp.onClick.AddListener(SpeedUp);
 
-            string speedUpAdd = $"<color=#0087EF>{Main.Instance.Localization.Get("speed_up")}</color> <color=#F53240>{"x2"}</color>";
+            string speedUpAdd = $"<color=#0087EF>{Main.Instance.Localization.Get("speed_up")}</color> <color=#F53240>x2</color>";
             _speedUp.GetComponentInChildren<Text>(true).text = speedUpAdd;
         }
 

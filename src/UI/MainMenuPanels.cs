@@ -57,7 +57,7 @@ namespace UltimateFishmaster.UI
                 var text = ((int) Timer.GetTime()).ToString();
                 if (!_label.text.Equals(text))
                 {
-                    _label.text = ((int) Timer.GetTime()).ToString();
+                    _label.text = text;
                 }
             }
             else

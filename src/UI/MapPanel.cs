@@ -50,7 +50,7 @@ namespace UltimateFishmaster.UI
                 ExtendedButton btn = _locations[count].GetComponent<ExtendedButton>();
                 btn.StringId = location.id;
                 btn.Id = count;
-                ItemImage itemImage = _locationSprites.Find((ItemImage item) => item.Id == location.id);
+                ItemImage itemImage = _locationSprites.Find(item => item.Id == location.id);
                 
                 if (itemImage != null)
                 {
@@ -119,14 +119,14 @@ namespace UltimateFishmaster.UI
             }
             else
             {
-                LocationSettings nextCurrentLocation = GameBalance.Instance.GetLocation(button.StringId);
-                if (nextCurrentLocation != null)
+                LocationSettings location = GameBalance.Instance.GetLocation(button.StringId);
+                if (location != null)
                 {
-                    int cost = GameBalance.Instance.Shop.GetByType(ShopSettings.Type.location, nextCurrentLocation.id).cost;
+                    int cost = GameBalance.Instance.Shop.GetByType(ShopSettings.Type.location, location.id).cost;
                     if (Main.Instance.Save.GameData.Money >= cost)
                     {
                         string msg = Main.Instance.Localization.Get("pay_message");
-                        string nameStr = UIService.GetBlueString(Main.Instance.Localization.Get(nextCurrentLocation.name));
+                        string nameStr = UIService.GetBlueString(Main.Instance.Localization.Get(location.name));
                         string price = UIService.GetYellowString(cost + "");
                         string text = string.Format(msg, price, nameStr);
                         _buyWindow.Show(text, id);

@@ -32,7 +32,7 @@ namespace UltimateFishmaster.UI
 
         private void PressWatch()
         {
-            UltimateFishmaster.Utils.AdsMediationManager.Instance.ShowRewardedVideo(EnableDoubleBonus, null);
+            AdsMediationManager.Instance.ShowRewardedVideo(EnableDoubleBonus, null);
             Menu.ShowPause();
         }
 

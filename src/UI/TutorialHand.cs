@@ -13,20 +13,20 @@ namespace UltimateFishmaster.UI
 		private void Awake()
 		{
 			// Needs an Animator on this object, or a matching click throws.
-			this._animator = base.GetComponent<Animator>();
+			_animator = GetComponent<Animator>();
 		}
 
 		private void Update()
 		{
 			// Pressed stops on the frame the button goes down, Unpressed on the frame it is
 			// released.
-			if (Input.GetMouseButtonDown(0) && this._currentType == Type.Pressed)
+			if (Input.GetMouseButtonDown(0) && _currentType == Type.Pressed)
 			{
-				this._animator.SetBool("IsPlaying", false);
+				_animator.SetBool("IsPlaying", false);
 			}
-			if (Input.GetMouseButtonUp(0) && this._currentType == Type.Unpressed)
+			if (Input.GetMouseButtonUp(0) && _currentType == Type.Unpressed)
 			{
-				this._animator.SetBool("IsPlaying", false);
+				_animator.SetBool("IsPlaying", false);
 			}
 		}
 
