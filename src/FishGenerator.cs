@@ -46,7 +46,7 @@ namespace UltimateFishmaster
             GameBalance.Instance.GetFishTable().CheckAvaliables();
             string locationId = Main.Instance.Save.GameData.ActiveLocation;
             LocationSettings location = GameBalance.Instance.GetLocation(locationId);
-            List<string> hatchersList = Main.Instance.Save.GetHatchedList();
+            List<string> hatchedList = Main.Instance.Save.GetHatchedList();
             
             for (int i = 0; i < _spawnAreas.Length; i++)
             {
@@ -99,7 +99,7 @@ namespace UltimateFishmaster
                 List<FishSettings> fishList = new List<FishSettings>();
                 for (int j = 0; j < tempList.Count; j++)
                 {
-                    if (string.IsNullOrEmpty(tempList[j].avaliableAfterUnlock) || hatchersList.Contains(tempList[j].avaliableAfterUnlock))
+                    if (string.IsNullOrEmpty(tempList[j].avaliableAfterUnlock) || hatchedList.Contains(tempList[j].avaliableAfterUnlock))
                     {
                         fishList.Add(tempList[j]);
                     }

@@ -14,7 +14,7 @@ namespace UltimateFishmaster
         private const float FollowTime = 3f;
         private const float TimeToBite = 0.6f;
 
-        private UltimateFishmaster.Utils.DebugCircle _debugCircle;
+        private DebugCircle _debugCircle;
         private float _time;
 
         private const float ToleranceOfDistance = 0.1f;

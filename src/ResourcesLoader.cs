@@ -44,8 +44,7 @@ namespace UltimateFishmaster
         /// </summary>
         GameObject GetObjectById(List<GameResource> list, string id)
         {
-            GameResource temp = new GameResource(id);
-            int index = list.BinarySearch(temp);
+            int index = list.BinarySearch(new GameResource(id));
             // A negative index means the id is not present; the caller gets null.
             if (index < 0)
             {
