@@ -88,7 +88,7 @@ namespace UltimateFishmaster.UI
 
                 if
                 (
-                    !offeredIds.Contains(fishId)                                                   &&
+                    !offeredIds.Contains(fishId)                                            &&
                     !hatchList.Contains(fishId)                                             &&
                     !incList.Exists(item => item.id == fishId)                              &&
                     fishTable.IsAvaliableHatch(fishId)
